@@ -2,6 +2,13 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 
+public enum eEventType
+{
+    STATISTICS_LOADED,
+    PLAYER_HIT,
+    PLAYER_DEAD,
+}
+
 /// <summary>
 /// Generic event payload; meaning of each slot depends on the event type.
 /// </summary>

@@ -77,6 +77,12 @@ public class ArmorInfo
 
 public class GlobalDefines 
 {
+	public enum ArmorClass
+	{
+		Body = 0,
+		Mask = 1,
+	}
+
 	public static string[] g_ArmorAmmo = new string[] {"ammo_01", "ammo_02", "ammo_03", "ammo_04", "ammo_05"};
 	public static string[] g_ArmorBody = new string[] {"body_01", "body_02", "body_03", "body_04", "body_05"};
 	public static string[] g_ArmorHand = new string[] {"hand_01", "hand_02", "hand_03", "hand_04", "hand_05"};

@@ -103,11 +103,11 @@ public class GlobalManager : MonoBehaviour
     {
         profile.OnKill();
         streakKills++;
-        VOManager.eBark bark = VOManager.eBark.Kill1;
+        VOManager.eBark bark = VOManager.eBark.KILL;
         // From the third kill in a row the stronger bark plays; the streak resets only in OnDeath.
         if (streakKills >= 3)
         {
-            bark = VOManager.eBark.Kill2;
+            bark = VOManager.eBark.STREAK;
         }
         VOManager.Instance.BarkEvent(bark);
     }

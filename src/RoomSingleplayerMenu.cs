@@ -445,7 +445,7 @@ public class RoomSingleplayerMenu : MonoBehaviour {
         GlobalManager.Instance.SaveData();
 
         NGUIGameMenu.Instance.GameEndSP(playerWin, totalKills, cashReward, xpReward);
-        VOManager.Instance.PlayBark(playerWin ? VOManager.eBark.WIN : VOManager.eBark.LOSE);
+        VOManager.Instance.PlayBark(playerWin ? VOManager.eBark.WIN_MISSION : VOManager.eBark.LOSE_MISSION);
 
         // switch on global camera again
         roomCamera.SetActive(true);

@@ -3,6 +3,15 @@ using UnityEngine;
 
 namespace GalraTix
 {
+  public enum eGoalType
+  {
+    PATROL,
+    MOVE_ON_PATH,
+    MOVE_TO_POSITION,
+    ATTACK,
+    FAST_ATTACK,
+  }
+
   /// <summary>
   /// Base goal that can nest sub-goals and runs them with the same rules as Brain. m_brain and
   /// m_gameObject are only set after OnEnter.
