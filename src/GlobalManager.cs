@@ -168,7 +168,7 @@ public class GlobalManager : MonoBehaviour
 
     /// <summary>
     /// Simulated login: a fixed real-time wait, then the profile loads under the given name. The
-    /// remaining flags have no effect.
+    /// online flag is applied to OnlineGame; idnetLogin and register have no effect.
     /// </summary>
     public IEnumerator RequestRegisterData(string username, bool idnetLogin, bool autologin, bool register, bool online)
     {
@@ -185,6 +185,7 @@ public class GlobalManager : MonoBehaviour
         waitingForServer = true;
         serverRequestType = "Register";
         autologinCheck = autologin;
+        OnlineGame = online;
         // Realtime wait so the delay still passes while timeScale is 0.
         yield return new WaitForSecondsRealtime(1.1f);
         profile.PlayerName = username;

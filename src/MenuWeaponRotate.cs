@@ -203,7 +203,7 @@ public class MenuWeaponRotate : MonoBehaviour
 			{
 				// Assumes the active weapon has a child named "Mesh"; its pose is reset so
 				// rotation starts from a known orientation.
-				currentWeaponModel = wt.gameObject.FindGameObjectChildrenRecursively("Mesh");
+				currentWeaponModel = Utils.FindGameObjectChildrenRecursively(wt.gameObject, "Mesh");
 				currentWeaponModel.transform.localRotation = Quaternion.identity;
 				currentWeaponModel.transform.localPosition = Vector3.zero;
 
