@@ -18,13 +18,17 @@ public static class TestHost
 	/// A new install: no prefs, no objects.
 	public static void Fresh()
 	{
-		EngineHost.Reset();
+		Restart();
 		PlayerPrefs.DeleteAll();
 		PlayerPrefs.Save();
 	}
 
 	/// A restart of the program: objects gone, prefs read back from the file.
-	public static void Restart() => EngineHost.Reset();
+	public static void Restart()
+	{
+		EngineHost.Reset();
+		PhotonCloud.Reset();
+	}
 
 	public static void Load(string scene) => EngineHost.LoadScene(scene);
 

@@ -1,0 +1,65 @@
+// Stand-in for Photon PUN's PhotonView, Photon.MonoBehaviour and the GetPhotonView extension (the library is not available here).
+using System;
+using System.Linq;
+using System.Reflection;
+using UnityEngine;
+
+public class PhotonView : UnityEngine.MonoBehaviour
+{
+	public int viewID;
+
+	public PhotonPlayer owner
+	{
+		get { return PhotonNetwork.room == null ? null : PhotonNetwork.room.players.FirstOrDefault(p => p.ID == viewID / 1000); }
+	}
+
+	public bool isMine
+	{
+		get { var o = owner; return o == null ? PhotonNetwork.isMasterClient : o.isLocal; }
+	}
+
+	static MethodInfo FindMethod(Type type, string name, Func<MethodInfo, bool> fits)
+	{
+		for (; type != null && type != typeof(UnityEngine.MonoBehaviour); type = type.BaseType)
+			foreach (var m in type.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+				if (m.Name == name && fits(m)) return m;
+		return null;
+	}
+
+	public void RPC(string methodName, PhotonTargets target, params object[] parameters)
+	{
+		if (PhotonNetwork.room == null)
+		{
+			Debug.LogError("Cannot send RPC \"" + methodName + "\" when not in a room.");
+			return;
+		}
+		if (target == PhotonTargets.Others || target == PhotonTargets.OthersBuffered || target == PhotonTargets.MasterClient && !PhotonNetwork.isMasterClient) return;
+		var info = new PhotonMessageInfo { sender = PhotonNetwork.player, photonView = this };
+		bool found = false;
+		foreach (var mb in GetComponents<UnityEngine.MonoBehaviour>())
+		{
+			var m = FindMethod(mb.GetType(), methodName, x => x.IsDefined(typeof(PunRPC), true)
+				&& (x.GetParameters().Length == parameters.Length || x.GetParameters().Length == parameters.Length + 1 && x.GetParameters().Last().ParameterType == typeof(PhotonMessageInfo)));
+			if (m == null) continue;
+			found = true;
+			m.Invoke(mb, BindingFlags.DoNotWrapExceptions, null, m.GetParameters().Length == parameters.Length ? parameters : parameters.Append(info).ToArray(), null);
+		}
+		if (!found) Debug.LogError("PhotonView with ID " + viewID + " has no method \"" + methodName + "\" marked with the [PunRPC] property! Args: " + parameters.Length);
+	}
+}
+
+public static class PhotonExtensions
+{
+	public static PhotonView GetPhotonView(this GameObject go)
+	{
+		return go.GetComponent<PhotonView>();
+	}
+}
+
+namespace Photon
+{
+	public class MonoBehaviour : UnityEngine.MonoBehaviour
+	{
+		public PhotonView photonView { get { return GetComponent<PhotonView>(); } }
+	}
+}
