@@ -85,8 +85,9 @@ public class GameManager : MonoBehaviour
 	void Start () 
 	{
 		EventsManager.Register(OnEvent);
-		// The slot count comes from the mission and overrides the static default.
-		maxPlayers = missionsManager.GetCurrentMissionMaxPlayers();
+		// A running mission's slot count overrides the one chosen in the menu.
+		if (missionsManager.MissionIsActive())
+			maxPlayers = missionsManager.GetCurrentMissionMaxPlayers();
 		
 		for(int i = 0; i < maxPlayers; ++i)
 		{		

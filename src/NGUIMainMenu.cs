@@ -1074,7 +1074,7 @@ public class NGUIMainMenu : Photon.MonoBehaviour
 			string id = "DailyGift";
 			// The rewards cycle with the day number. For day 45, 45 % 3 is 0, giving 300 cash and
 			// 200 XP. For day 47, the remainder is 2, giving 500 cash and 300 XP.
-			giftManager.AddGift(id.GetHashCode(), I2.Loc.ScriptLocalization.Get("Daily gift") + "!", 300 + (curDayId % 3) * 100, 200 + (curDayId % 3) * 50, Gift_CollectDailyGiftReward);
+			giftManager.AddGift(id.GetHashCode(), I2.Loc.ScriptLocalization.Get("Daily gift") + "!", 200 + (curDayId % 3) * 50, 300 + (curDayId % 3) * 100, Gift_CollectDailyGiftReward);
 		}
 
 		// If there are some gifts, show gift box

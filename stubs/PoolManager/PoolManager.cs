@@ -85,6 +85,8 @@ namespace PathologicalGames
 			return inst;
 		}
 
+		public Transform Spawn(GameObject prefab, Vector3 pos, Quaternion rot) => Spawn(prefab.transform, pos, rot);
+
 		/// Sends OnDespawned(this) to a spawned instance, then deactivates it for reuse.
 		public void Despawn(Transform instance)
 		{

@@ -28,11 +28,10 @@ namespace UnityEngine
 		public GUIStyle box = new GUIStyle { name = "box" }, button = new GUIStyle { name = "button" },
 			label = new GUIStyle { name = "label" }, textField = new GUIStyle { name = "textfield" },
 			horizontalSlider = new GUIStyle { name = "horizontalslider" }, horizontalSliderThumb = new GUIStyle { name = "horizontalsliderthumb" };
-		public GUIStyle[] customStyles = new GUIStyle[0];
 
 		public GUIStyle GetStyle(string styleName)
 		{
-			foreach (GUIStyle s in new List<GUIStyle>(customStyles) { box, button, label, textField, horizontalSlider, horizontalSliderThumb })
+			foreach (GUIStyle s in new[] { box, button, label, textField, horizontalSlider, horizontalSliderThumb })
 				if (string.Equals(s.name, styleName, System.StringComparison.OrdinalIgnoreCase)) return s;
 			Debug.LogWarning("Unable to find style '" + styleName + "' in skin '" + name + "'");
 			return GUIStyle.none;
@@ -53,8 +52,8 @@ namespace UnityEngine
 		static readonly GUISkin builtin = new GUISkin();
 		public static GUISkin skin { get { return current ?? builtin; } set { current = value; } }
 
-		/// <summary>What the last whole pass drew, one line per item.</summary>
-		public static List<string> drawn = new List<string>();
+		/// <summary>What the last whole pass drew, one line per item; null before the first pass.</summary>
+		public static List<string> drawn;
 		/// <summary>Set by the player: the button with this text is pressed in the next pass; the next text field returns typed.</summary>
 		public static string chosenButton, typed;
 		static List<string> pass = new List<string>();
