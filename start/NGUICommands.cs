@@ -58,6 +58,7 @@ public static class NGUICommands
 	[Show]
 	static IEnumerable<string> Labels()
 	{
+		yield return "Panels: " + string.Join(", ", UnityEngine.Object.FindObjectsOfType<UIWindow>().Select(w => w.name));
 		foreach (var root in UnityEngine.Object.FindObjectsOfType<Transform>().Where(t => t.parent == null))
 			foreach (var label in root.GetComponentsInChildren<UILabel>().Where(l => l.enabled))
 			{

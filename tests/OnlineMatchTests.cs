@@ -51,7 +51,7 @@ public class OnlineMatchTests
 		for (int i = 1; i < rm.GetWinNeededKills(); i++) Kill();
 		TestHost.Play("wait 1");
 		Assert.True(rm.roundEnded);
-		Assert.Contains("EndPanelMPWin/Label: Kills: 25\nReward: 125 $\n+250 Xp", TestHost.Shown());
+		Assert.Contains("EndPanelMPWin/Label: Kills: 25\nReward: 125 $\n+250 XP", TestHost.Shown());
 		Assert.Equal(cash + 125, GlobalManager.Instance.profile.Cash);
 
 		TestHost.Play("click EndPanelMPWin/LeaveButton", "wait 1.5");

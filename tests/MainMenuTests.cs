@@ -1,0 +1,177 @@
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+public class MainMenuTests
+{
+	public MainMenuTests() => TestHost.Fresh();
+
+	static void Menu()
+	{
+		TestHost.Load("MainMenuNGUI");
+		TestHost.Play("wait 1.6");
+	}
+
+	static PlayerProfile Profile => GlobalManager.Instance.profile;
+
+	static bool Open(string panel) => GameObject.Find(panel) != null;
+
+	[Fact]
+	public void NewPlayerSeesLoadingThenMainPanelWithUpBar()
+	{
+		TestHost.Load("MainMenuNGUI");
+		TestHost.Play("wait 0.3");
+		Assert.True(Open("LoadingPanel"));
+		Assert.False(Open("MainPanel"));
+		TestHost.Play("wait 1.3");
+		string shown = TestHost.Shown();
+		Assert.Contains("Panels: UpBar, MainPanel", shown);
+		Assert.Contains("UpBar/LevelLabel: Lvl. 1", shown);
+		Assert.Matches("UpBar/NameLabel: Shooter[0-9]{4}", shown);
+		Assert.Contains("UpBar/CashLabel: 0", shown);
+	}
+
+	[Fact]
+	public void OptionsComeBackAfterRestart()
+	{
+		Menu();
+		TestHost.Play("click UpBar/SettingsButton", "wait 0.7",
+			"set OptionsPanel/VolumeSlider 0.3", "click OptionsPanel/LowQuality", "set OptionsPanel/InvertYAxisToggle on",
+			"click OptionsPanel/JoystickLeft", "set OptionsPanel/ChatToggle off", "click OptionsPanel/RussianButton",
+			"set OptionsPanel/PlayerNameInput Johnny");
+		Assert.Equal("Назад", I2.Loc.ScriptLocalization.Get("Back"));
+		TestHost.Restart();
+		I2.Loc.LocalizationManager.CurrentLanguage = "English";
+		Menu();
+		var menu = Object.FindObjectOfType<NGUIMainMenu>();
+		Assert.Equal(0.3f, menu.optionsVolumeSlider.value, 3);
+		Assert.Equal(0.3f, AudioListener.volume, 3);
+		Assert.True(menu.optionsLowQualityButton.value);
+		Assert.False(menu.optionsHighQualityButton.value);
+		Assert.True(menu.invertYAxisToggle.value);
+		Assert.True(menu.joystickLeftToggle.value);
+		Assert.False(menu.optionsChatToggle.value);
+		Assert.Equal("Russian", I2.Loc.LocalizationManager.CurrentLanguage);
+		Assert.Contains("UpBar/NameLabel: Johnny", TestHost.Shown());
+	}
+
+	[Fact]
+	public void NameUnderTwoCharactersIsRefused()
+	{
+		Menu();
+		TestHost.Play("click UpBar/NameLabel", "wait 0.7", "set ChangeUsernamePanel/NameInput X", "click ChangeUsernamePanel/ChangeButton", "wait 0.7");
+		Assert.DoesNotContain("NameLabel: X", TestHost.Shown());
+		TestHost.Play("set ChangeUsernamePanel/NameInput Bobby", "click ChangeUsernamePanel/ChangeButton", "wait 0.7");
+		Assert.Contains("UpBar/NameLabel: Bobby", TestHost.Shown());
+		Assert.Equal("Bobby", PlayerPrefs.GetString("Username"));
+	}
+
+	[Fact]
+	public void WeaponIsBoughtUpgradedEquippedAndUnequipped()
+	{
+		Menu();
+		TestHost.Play("click MainPanel/WeaponsButton", "wait 0.7", "click WeaponsPanel/Grenade", "click WeaponsPanel/UpgradeButton");
+		Assert.Contains("PopupBox/Message: You need more money for that.", TestHost.Shown());
+		TestHost.Play("click PopupBox/ConfirmMsgButton");
+
+		ZPlayerPrefs.SetInt("Cash", 12000);
+		TestHost.Restart();
+		Menu();
+		TestHost.Play("click MainPanel/WeaponsButton", "wait 0.7", "click WeaponsPanel/Grenade", "click WeaponsPanel/UpgradeButton");
+		var grenade = Profile.GetProfileWeaponByName("Grenade");
+		Assert.Equal(1, grenade.upgrade);
+		Assert.Equal(2000, Profile.Cash);
+		TestHost.Play("click WeaponsPanel/Smg", "click WeaponsPanel/UpgradeButton");
+		Assert.Equal(2, Profile.GetProfileWeaponByName("Smg").upgrade);
+		Assert.Contains("UpBar/CashLabel: 1000", TestHost.Shown());
+		TestHost.Play("click WeaponsPanel/Grenade", "click WeaponsPanel/EquipButton", "wait 0.7", "click WeaponEquipPanel/SlotOneButton", "wait 0.7");
+		Assert.Equal(1, grenade.equipped);
+		Assert.Equal(0, Profile.GetProfileWeaponByName("Smg").equipped);
+
+		TestHost.Restart();
+		Menu();
+		Assert.Equal(1, Profile.GetProfileWeaponByName("Grenade").equipped);
+		Assert.Equal(2, Profile.GetProfileWeaponByName("Smg").upgrade);
+		TestHost.Play("click MainPanel/WeaponsButton", "wait 0.7", "click WeaponsPanel/Grenade", "click WeaponsPanel/UnequipButton");
+		Assert.Equal(0, Profile.GetProfileWeaponByName("Grenade").equipped);
+		Assert.Equal(1000, Profile.Cash);
+	}
+
+	[Fact]
+	public void ArmourIsBoughtAndEquippedAndTheMarineChanges()
+	{
+		ZPlayerPrefs.SetInt("Cash", 1500);
+		Menu();
+		Assert.True(Open("MenuMarine/body_01"));
+		Assert.False(Open("MenuMarine/body_02"));
+		TestHost.Play("click MainPanel/ArmorButton", "wait 0.7", "click ArmorPanel/Mask2", "click ArmorPanel/BuyButton", "click ArmorPanel/EquipButton");
+		var mask = Profile.GetProfileArmorByName("Mask2");
+		Assert.Equal(1, mask.upgrade);
+		Assert.Equal(1, mask.equipped);
+		Assert.Equal(0, Profile.GetProfileArmorByName("Mask3").equipped);
+		Assert.Equal(500, Profile.Cash);
+		Assert.True(Open("MenuMarine/" + GlobalDefines.g_ArmorMasks[1]));
+		Assert.False(Open("MenuMarine/" + GlobalDefines.g_ArmorMasks[2]));
+		TestHost.Play("click ArmorPanel/Armor2", "click ArmorPanel/BuyButton");
+		Assert.Contains("PopupBox/Message: You need more money for that.", TestHost.Shown());
+	}
+
+	[Fact]
+	public void DailyGiftIsCollectedIntoCashAndXp()
+	{
+		Menu();
+		int day = System.DateTime.Now.DayOfYear;
+		TestHost.Play("click MainPanel/GiftBox", "wait 0.7", "click GiftPanel/CollectButton", "wait 0.7");
+		Assert.Equal(300 + day % 3 * 100, Profile.Cash);
+		Assert.Equal(200 + day % 3 * 50, Profile.Xp);
+		Assert.Equal(day, ZPlayerPrefs.GetInt("DailyGiftDayOfYear"));
+		Assert.Equal(Profile.Cash, ZPlayerPrefs.GetInt("Cash"));
+		Assert.False(Open("MainPanel/GiftBox"));
+	}
+
+	[Fact]
+	public void MissionsAreListedAndPlayIsLockedInTheDemo()
+	{
+		Menu();
+		TestHost.Play("click MainPanel/PlayCampaignButton", "wait 0.7");
+		string shown = TestHost.Shown();
+		foreach (var m in new[] { "MissionOne", "MissionTwo", "MissionThree" })
+		{
+			Assert.Matches("MissionsPanel/" + m + "/MissionText: [^\\n]+\\nMission level: 1", shown);
+			Assert.Contains("MissionsPanel/" + m + "/RewardCashLabel: 250", shown);
+		}
+		TestHost.Play("click MissionsPanel/MissionOne/PlayButton");
+		Assert.Contains("PopupBox/Message: Single-player missions are not available in demo version.", TestHost.Shown());
+		Assert.Equal("MainMenuNGUI", Application.loadedLevelName);
+	}
+
+	[Fact]
+	public void EscapeGoesBackThenAsksToQuit()
+	{
+		Menu();
+		TestHost.Play("click MainPanel/ProfileButton", "wait 0.7", "key Escape", "wait 0.7");
+		Assert.True(Open("MainPanel"));
+		TestHost.Play("key Escape");
+		Assert.Contains("PopupBox/Message: Are you sure you want to quit ?", TestHost.Shown());
+		TestHost.Play("click PopupBox/CancelButton");
+		Assert.False(EngineHost.QuitRequested);
+		TestHost.Play("key Escape", "click PopupBox/ConfirmButton");
+		Assert.True(EngineHost.QuitRequested);
+	}
+
+	[Fact]
+	public void ChatTogglesAndAnAdShowsAtMostOnceAMinute()
+	{
+		Menu();
+		Assert.False(Open("Chat"));
+		TestHost.Play("click MainPanel/ChatButton");
+		Assert.True(Open("Chat"));
+		TestHost.Play("set Chat/Input hello");
+		Assert.Equal("", Object.FindObjectOfType<NGUIMainMenu>().chatInput.value);
+		TestHost.Play("click MainPanel/ChatButton");
+		Assert.False(Open("Chat"));
+
+		TestHost.Play("click MainPanel/PlayOnlineButton", "wait 1.5", "key Escape", "wait 1", "click MainPanel/PlayOnlineButton", "wait 1");
+		Assert.Single(EngineHost.Logs, l => l.Contains("interstitial shown"));
+	}
+}
