@@ -149,12 +149,10 @@ public static class MapScene
 	static GameObject Player()
 	{
 		var g = Soldier("Player", true, out var look, out var wm);
-		var cam = Go("Camera", look);
-		cam.tag = "MainCamera";
-		cam.AddComponent<Camera>();
-		var light = Go("Flashlight", look);
-		light.AddComponent<AudioSource>();
-		light.AddComponent<Flashlight>().flashLight = light.AddComponent<Light>();
+		look.tag = "MainCamera";
+		look.AddComponent<Camera>();
+		look.AddComponent<AudioSource>();
+		look.AddComponent<Flashlight>().flashLight = look.AddComponent<Light>();
 		var pc = g.AddComponent<PlayerSPController>();
 		pc.playerDamage = g.GetComponent<PlayerDamage>();
 		pc.drawPlayerName = g.GetComponent<DrawPlayerName>();
@@ -201,7 +199,6 @@ public static class MapScene
 		GameManager.missionId = new[] { ms.MissionOne, ms.MissionTwo, ms.MissionThree }.OrderBy(x => x.missionType != MissionsManager.MissionType.TEAM_DEATHMATCH).First().missionId;
 		GameManager.gameMode = "Mission";
 		GameManager.playerName = p.PlayerName;
-		GameManager.mapName = Application.loadedLevelName;
 	}
 
 	static void Build()
