@@ -718,7 +718,7 @@ public class NGUIGameMenu : MonoBehaviour
             // Each button's GameObject name serves both as the localization key and as the value
             // OnClick dispatches on, so the names set above must match the strings checked in the
             // pause handlers.
-            menuButtons[i].GetComponentInChildren<UILabel>().text = I2.Loc.ScriptLocalization.Get(menuButtons[i].name);
+            menuButtons[i].GetComponentInChildren<UILabel>(true).text = I2.Loc.ScriptLocalization.Get(menuButtons[i].name);
         }
     }
 

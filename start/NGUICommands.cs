@@ -58,7 +58,8 @@ public static class NGUICommands
 	[Show]
 	static IEnumerable<string> Labels()
 	{
-		yield return "Panels: " + string.Join(", ", UnityEngine.Object.FindObjectsOfType<UIWindow>().Select(w => w.name));
+		var panels = UnityEngine.Object.FindObjectsOfType<UIWindow>();
+		if (panels.Length > 0) yield return "Panels: " + string.Join(", ", panels.Select(w => w.name));
 		foreach (var root in UnityEngine.Object.FindObjectsOfType<Transform>().Where(t => t.parent == null))
 			foreach (var label in root.GetComponentsInChildren<UILabel>().Where(l => l.enabled))
 			{
