@@ -1098,9 +1098,9 @@ public class NGUIGameMenu : MonoBehaviour
         }
         else
         {
-            // Online games and deathmatch-type missions show the player table; other offline
-            // missions show mission info instead.
-            bool deathmatch = GlobalManager.Instance.OnlineGame ||
+            // Online games, matches without a mission and deathmatch-type missions show the
+            // player table; other offline missions show mission info instead.
+            bool deathmatch = GlobalManager.Instance.OnlineGame || !missionsManager.MissionIsActive() ||
                               missionsManager.GetCurrentMissionType() == MissionsManager.MissionType.DEATHMATCH || 
                               missionsManager.GetCurrentMissionType() == MissionsManager.MissionType.TEAM_DEATHMATCH;
 

@@ -20,7 +20,7 @@ public class ConnectMenuTests
 		TestHost.Play("gui Leaderboard");
 		Assert.Contains("label: 1. Bob the very lon", TestHost.Shown());
 		TestHost.Play("gui Back");
-		Assert.DoesNotContain("Leaderboard\n", TestHost.Shown());
+		Assert.DoesNotContain("box: Leaderboard", TestHost.Shown());
 		TestHost.Play("gui Log out");
 		Assert.Contains("button: Play offline", TestHost.Shown());
 	}

@@ -183,8 +183,8 @@ public static class MapScene
 		return g;
 	}
 
-	// Started without the menus: their managers, the saved profile, and its first team deathmatch
-	// mission (else mission one), as the menu's mission play sets them.
+	// Started without the menus: their managers and the saved profile, for an offline match with
+	// GameManager's settings (missions stay locked in the demo).
 	static void Globals()
 	{
 		var g = Object.Instantiate(Prefabs.Global());
@@ -194,10 +194,7 @@ public static class MapScene
 		var p = gm.profile;
 		gm.OnlineGame = false;
 		p.LoadData(false);
-		var ms = gm.missions;
-		ms.LoadMissions(p.MissionProgressOne, p.MissionProgressTwo, p.MissionProgressThree);
-		GameManager.missionId = new[] { ms.MissionOne, ms.MissionTwo, ms.MissionThree }.OrderBy(x => x.missionType != MissionsManager.MissionType.TEAM_DEATHMATCH).First().missionId;
-		GameManager.gameMode = "Mission";
+		gm.missions.LoadMissions(p.MissionProgressOne, p.MissionProgressTwo, p.MissionProgressThree);
 		GameManager.playerName = p.PlayerName;
 	}
 
@@ -210,6 +207,7 @@ public static class MapScene
 		var trail = Prefab("Trail", typeof(ParticleEmitter), typeof(WaitForDespawn));
 		trail.GetComponent<WaitForDespawn>().poolName = "Projectiles";
 		rocket = Prefab("Rocket", typeof(Projectile), typeof(SphereCollider));
+		rocket.layer = 2;
 		rocket.GetComponent<Rigidbody>().useGravity = false;
 		rocket.GetComponent<SphereCollider>().radius = 0.1f;
 		var projectile = rocket.GetComponent<Projectile>();
