@@ -1,51 +1,14 @@
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
+using static SceneKit;
 
 // The NGUI main menu: the objects NGUIMainMenu finds and binds, buttons wired to its handlers.
 public static class MainMenuScene
 {
 	static NGUIMainMenu m;
 
-	static GameObject Go(string name, GameObject parent = null)
-	{
-		var g = new GameObject(name);
-		if (parent) g.transform.parent = parent.transform;
-		return g;
-	}
-
-	// A child with a T; a handler, when given, goes on the control's click, change or submit list.
-	static T Add<T>(GameObject parent, string name, string handler = null) where T : Component
-	{
-		var c = Go(name, parent).AddComponent<T>();
-		if (handler == null) return c;
-		var d = new List<EventDelegate> { new EventDelegate(m, handler) };
-		switch (c)
-		{
-			case UIButton b: b.onClick = d; break;
-			case UIToggle t: t.onChange = d; break;
-			case UISlider s: s.onChange = d; break;
-			case UIInput i: i.onSubmit = d; break;
-		}
-		return c;
-	}
-
 	static GameObject Button(GameObject parent, string name, string handler = "OnClick") => Add<UIButton>(parent, name, handler).gameObject;
-	static UILabel Label(GameObject parent, string name) => Add<UILabel>(parent, name);
-
-	static UIToggle Toggle(GameObject parent, string name, string handler, int group = 0)
-	{
-		var t = Add<UIToggle>(parent, name, handler);
-		t.group = group;
-		return t;
-	}
-
-	static GameObject Panel(string name, out UIWindow w)
-	{
-		w = Add<UIWindow>(null, name);
-		w.gameObject.SetActive(false);
-		return w.gameObject;
-	}
 
 	// A shop grid item: a button named after the item, with the frame parts the panels recolour.
 	static GameObject Item(GameObject parent, string name, string handler)
@@ -59,7 +22,7 @@ public static class MainMenuScene
 	[Scene("MainMenuNGUI")]
 	public static void Build()
 	{
-		m = Go("MainMenu").AddComponent<NGUIMainMenu>();
+		Target = m = Go("MainMenu").AddComponent<NGUIMainMenu>();
 		m.globalManagerPrefab = Prefabs.Global();
 		m.adsManagerPrefab = Prefabs.Ads();
 		m.voManagerPrefab = Prefabs.VO();

@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
+using static SceneKit;
 
 // A map (the five share one layout): the online and offline rooms, the game menu, the touch controls,
 // ground and cover, AI waypoints, weapon pickups, the projectile pool and the player and AI prefabs.
@@ -21,14 +22,6 @@ public static class MapScene
 	static Dictionary<string, GameObject> pickups;
 	static readonly GUISkin skin = new GUISkin();
 
-	static GameObject Go(string name, GameObject parent = null, Vector3 at = default)
-	{
-		var g = new GameObject(name);
-		if (parent) g.transform.parent = parent.transform;
-		g.transform.localPosition = at;
-		return g;
-	}
-
 	static GameObject Prefab(string name, params System.Type[] components)
 	{
 		var g = EngineHost.Prefab(name);
@@ -41,37 +34,6 @@ public static class MapScene
 		var b = Go(name, parent, at).AddComponent<BoxCollider>();
 		b.size = size;
 		return b;
-	}
-
-	// A child with a T; a handler, when given, goes on the button's click or the control's change list.
-	static T Add<T>(GameObject parent, string name, string handler = null) where T : Component
-	{
-		var c = Go(name, parent).AddComponent<T>();
-		var d = new List<EventDelegate> { new EventDelegate(m, handler) };
-		if (handler != null)
-			switch (c)
-			{
-				case UIButton b: b.onClick = d; break;
-				case UIToggle t: t.onChange = d; break;
-				case UISlider s: s.onChange = d; break;
-			}
-		return c;
-	}
-
-	static UILabel Label(GameObject parent, string name) => Add<UILabel>(parent, name);
-
-	static UIToggle Toggle(GameObject parent, string name, string handler, int group = 0)
-	{
-		var t = Add<UIToggle>(parent, name, handler);
-		t.group = group;
-		return t;
-	}
-
-	static GameObject Panel(string name, out UIWindow w)
-	{
-		w = Go(name).AddComponent<UIWindow>();
-		w.gameObject.SetActive(false);
-		return w.gameObject;
 	}
 
 	static UILabel EndPanel(string name, out UIWindow w, params string[] buttons)
@@ -260,7 +222,7 @@ public static class MapScene
 		room.team_2 = Team(teamB);
 		offline.AddComponent<WhoKilledWho>();
 
-		m = Go("GameMenu").AddComponent<NGUIGameMenu>();
+		Target = m = Go("GameMenu").AddComponent<NGUIGameMenu>();
 		var g = Panel("HUD", out m.hudPanel);
 		m.hpLabel = Label(g, "HP");
 		m.ammoLabel = Label(g, "Ammo");
