@@ -85,7 +85,7 @@ public class AutoAimController : MonoBehaviour
 				}
 			}
 		}
-		else if (GlobalManager.Instance.missions.GetCurrentMissionType() == MissionsManager.MissionType.TEAM_DEATHMATCH)
+		else if (GameManager.gameMode == "TDM" || GlobalManager.Instance.missions.GetCurrentMissionType() == MissionsManager.MissionType.TEAM_DEATHMATCH)
 		{
 			string playerTeam = string.Empty;
 			if (gameManager.GetPlayerByShooter(gameObject) != null) playerTeam = gameManager.GetPlayerByShooter(gameObject).teamName;

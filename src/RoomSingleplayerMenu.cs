@@ -304,7 +304,7 @@ public class RoomSingleplayerMenu : MonoBehaviour {
         // the current instance.
         GlobalManager.Instance.MyPlayerInstance = gameManager != null && gameManager.myPlayer != null ? gameManager.myPlayer.shooter : null;
 
-        if (missionsManager.GetCurrentMissionType() == MissionsManager.MissionType.DEATHMATCH || missionsManager.GetCurrentMissionType() == MissionsManager.MissionType.TEAM_DEATHMATCH)
+        if (gameMode == "DM" || gameMode == "TDM" || missionsManager.GetCurrentMissionType() == MissionsManager.MissionType.DEATHMATCH || missionsManager.GetCurrentMissionType() == MissionsManager.MissionType.TEAM_DEATHMATCH)
         {
             allPlayers.Clear();
             foreach (GameManager.Player player in gameManager.players)

@@ -106,7 +106,7 @@ namespace UnityEngine
 		public static bool Button(Rect position, string text) { return Press(text); }
 		public static bool Button(Rect position, string text, GUIStyle style) { return Press(text); }
 		public static string TextField(Rect position, string text, GUIStyle style) { return Field(text, -1); }
-		public static void DrawTexture(Rect position, Texture image) { }
+		public static void DrawTexture(Rect position, Texture image) { Record("texture", image ? image.name : null); }
 		public static float HorizontalSlider(Rect position, float value, float leftValue, float rightValue, GUIStyle slider, GUIStyle thumb) { return value; }
 		public static void BeginGroup(Rect position) { }
 		public static void EndGroup() { }

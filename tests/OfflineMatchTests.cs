@@ -1,0 +1,296 @@
+using System.Linq;
+using System.Threading;
+using UnityEngine;
+using Xunit;
+
+public class OfflineMatchTests
+{
+	// A team match of six, as the offline screen sets it up.
+	public OfflineMatchTests()
+	{
+		TestHost.Fresh();
+		GameManager.gameMode = "TDM";
+		GameManager.maxPlayers = 6;
+		GameManager.missionId = -1;
+		GameManager.gameWeaponMode = "All weapons";
+	}
+
+	static GameManager Gm => GameManager.Instance;
+	static RoomSingleplayerMenu Room => Object.FindObjectOfType<RoomSingleplayerMenu>();
+
+	static void Match()
+	{
+		TestHost.Load("Factory");
+		TestHost.Play("wait 0.5");
+	}
+
+	static GameObject Join()
+	{
+		Match();
+		TestHost.Play("click PausedPanel/Join", "wait 0.3");
+		return Gm.myPlayer.shooter;
+	}
+
+	static WeaponScript Held(GameObject soldier)
+	{
+		var wm = soldier.GetComponentInChildren<WeaponManager>(true);
+		return wm.GetAvailableWeapons()[wm.index];
+	}
+
+	static float Yaw(GameObject g) => g.transform.eulerAngles.y;
+
+	static float Pitch(GameObject me) => GalraTix.UtilsMath.NormalizeAngle(me.transform.Find("LookObject").localEulerAngles.x);
+
+	// Puts the soldier dist metres from me, deg degrees right of where I face.
+	static void Place(GameObject soldier, GameObject me, float dist, float deg) =>
+		soldier.transform.position = me.transform.position + Quaternion.Euler(0, Yaw(me) + deg, 0) * Vector3.forward * dist;
+
+	// Frames with time scaled up (the room resets the scale every frame) until game time has moved on by seconds.
+	static void FastForward(float seconds)
+	{
+		for (float end = Time.time + seconds; end - Time.time > 0.01f;)
+		{
+			Thread.Sleep(10);
+			// A frame's step is at most a third of a second scaled, so this never passes the end.
+			Time.timeScale = Mathf.Min(50, (end - Time.time) * 3);
+			EngineHost.Frame();
+		}
+	}
+
+	[Fact]
+	public void MatchOpensPausedWithArmedAiThenJoinPutsMeOnTheSmallerTeam()
+	{
+		Match();
+		string shown = TestHost.Shown();
+		Assert.True(Room.isPaused);
+		Assert.Contains("Panels: PausedPanel", shown);
+		Assert.Contains("PausedPanel/Join/Label: Join", shown);
+		Assert.Equal("Spectators", Gm.myPlayer.teamName);
+		var ai = Gm.players.Skip(1).ToList();
+		var rows = ai.Where(p => p.teamName == "Team A").Select(p => p.name).Prepend("Team A").Append("Team B")
+			.Concat(ai.Where(p => p.teamName == "Team B").Select(p => p.name)).ToList();
+		Assert.Equal(Gm.players.Count + 1, rows.Count);
+		for (int i = 0; i < rows.Count; i++) Assert.Contains($"PausedPanel/PlayersTable/Row{i}/Name: {rows[i]}\n", shown);
+		foreach (var p in ai)
+		{
+			Assert.Equal(p.name, p.shooter.name);
+			Assert.True(Held(p.shooter).gameObject.activeSelf);
+			Assert.Contains(Held(p.shooter).weaponName, GameManager.weapons);
+		}
+		Assert.True(ai.Count(p => p.teamName == "Team A") < ai.Count(p => p.teamName == "Team B"));
+		foreach (var p in ai.Where(p => p.teamName == "Team B").Take(2)) p.teamName = "Team A";
+
+		TestHost.Play("click PausedPanel/Join", "wait 0.3");
+		var me = Gm.myPlayer.shooter;
+		Assert.Equal("Team B", Gm.myPlayer.teamName);
+		Assert.Contains(Room.team_2.spawnPoints, t => Vector3.Distance(t.position, me.transform.position) < 0.5f);
+		Assert.False(Room.isPaused);
+		var gun = Held(me).machineGun;
+		Assert.Equal("Smg", Held(me).weaponName);
+		shown = TestHost.Shown();
+		Assert.Contains("Panels: HUD", shown);
+		Assert.Contains("HUD/HP: HP " + (int)me.GetComponent<PlayerDamage>().currentHp, shown);
+		Assert.Contains($"HUD/Ammo: {gun.bulletsPerClip} / {gun.clips}", shown);
+	}
+
+	[Fact]
+	public void StickSwipeJumpAndCrouchMoveMe()
+	{
+		var me = Join();
+		var motor = me.GetComponent<FPScontroller>();
+		Vector3 start = me.transform.position, forward = me.transform.forward;
+		float yaw = Yaw(me);
+		TestHost.Play("stick 0 1", "wait 0.3", "stick 0 0", "wait 0.1");
+		Assert.InRange(Vector3.Dot(me.transform.position - start, forward), 1.6f, 3f); // full stick runs: 7 m/s, walking would cover 1.2 m
+		Assert.Equal(0, Vector3.Cross(me.transform.position - start, forward).magnitude, 1);
+
+		TestHost.Play("swipe 100 50", "wait 0.1");
+		Assert.True(GalraTix.UtilsMath.NormalizeAngle(Yaw(me) - yaw) > 5);
+		Assert.True(Pitch(me) < -2);
+
+		float ground = me.transform.position.y;
+		TestHost.Play("tap JumpButton", "wait 0.2");
+		Assert.True(me.transform.position.y > ground + 0.3f);
+		TestHost.Play("wait 1");
+		Assert.Equal(ground, me.transform.position.y, 1);
+
+		TestHost.Play("tap StandupButton", "wait 0.1");
+		Assert.True(motor.crouch);
+		Assert.Equal(motor.crouchHeight, me.GetComponent<CharacterController>().height);
+		Assert.NotNull(GameObject.Find("CrouchButton"));
+		Assert.Null(GameObject.Find("StandupButton"));
+		TestHost.Play("tap CrouchButton", "wait 0.1");
+		Assert.False(motor.crouch);
+		Assert.NotNull(GameObject.Find("StandupButton"));
+	}
+
+	[Fact]
+	public void FiringLowersHudAmmoReloadRefillsFromClipsAndChangeSwitchesWeapons()
+	{
+		var me = Join();
+		var smg = Held(me);
+		int clips = smg.machineGun.clips;
+		TestHost.Play("press ActivateButton", "wait 0.5", "release ActivateButton", "wait 0.1");
+		int left = smg.machineGun.bulletsLeft;
+		Assert.InRange(left, 1, 28);
+		Assert.Contains($"HUD/Ammo: {left} / {clips}", TestHost.Shown());
+
+		TestHost.Play("tap ReloadButton", "wait " + (smg.machineGun.reloadTime + 0.3f));
+		Assert.Contains($"HUD/Ammo: 30 / {clips - (30 - left)}", TestHost.Shown());
+
+		TestHost.Play("tap ChangeButton", "wait 0.7");
+		Assert.Equal("Pistol", Held(me).weaponName);
+		Assert.False(smg.gameObject.activeSelf);
+		Assert.Contains($"HUD/Ammo: 12 / {Held(me).machineGun.clips}", TestHost.Shown());
+		TestHost.Play("tap ChangeLeftButton", "wait 0.7");
+		Assert.Same(smg, Held(me));
+	}
+
+	[Fact]
+	public void EmptyMagazineReloadsByItselfAndBlocksTheWeaponChange()
+	{
+		var me = Join();
+		var gun = Held(me).machineGun;
+		int clips = gun.clips;
+		gun.bulletsLeft = 1;
+		TestHost.Play("press ActivateButton", "wait 0.3", "release ActivateButton", "tap ChangeButton", "wait 0.3");
+		Assert.Equal("Smg", Held(me).weaponName);
+		Assert.Equal(0, gun.bulletsLeft);
+		TestHost.Play("wait " + gun.reloadTime);
+		Assert.Equal(gun.bulletsPerClip, gun.bulletsLeft);
+		Assert.Equal(clips - gun.bulletsPerClip, gun.clips);
+	}
+
+	[Fact]
+	public void WalkingOntoAPickupOffersItAndTakingItArmsMe()
+	{
+		var me = Join();
+		var pickup = Object.FindObjectsOfType<WPickupController>().OrderBy(p => Vector3.Distance(p.transform.position, me.transform.position)).First().gameObject;
+		string weapon = pickup.name.Replace("Pickup(Clone)", "");
+		TestHost.Play("stick 0 1", "wait 0.5", "stick 0 0", "wait 0.2");
+		Assert.Contains("HUD/LowerInfo: Pick up " + GlobalDefines.GetWeaponAlias(weapon), TestHost.Shown());
+		Assert.NotNull(GameObject.Find("PickupButton"));
+
+		TestHost.Play("click HUD/PickupButton", "wait 0.2");
+		Assert.Equal(weapon, Held(me).weaponName);
+		Assert.True(Held(me).gameObject.activeSelf);
+		Assert.True(pickup == null);
+		string shown = TestHost.Shown();
+		Assert.Contains("HUD/LowerInfo: \n", shown);
+		Assert.Contains("HUD/ActionsInfo: " + I2.Loc.ScriptLocalization.Get("Picked") + " | " + weapon, shown);
+	}
+
+	[Fact]
+	public void PickupOfAnOwnedWeaponAddsAClipOnContact()
+	{
+		var me = Join();
+		var gun = Held(me).machineGun;
+		int clips = gun.clips;
+		var pickup = Object.FindObjectsOfType<WPickupController>().First(p => p.name == "SmgPickup(Clone)").gameObject;
+		pickup.transform.position = me.transform.position + me.transform.right * 3;
+		TestHost.Play("stick 1 0", "wait 0.5", "stick 0 0", "wait 0.1");
+		Assert.Equal(clips + gun.bulletsPerClip, gun.clips);
+		Assert.True(pickup == null);
+		string shown = TestHost.Shown();
+		Assert.Contains($"HUD/Ammo: {gun.bulletsLeft} / {clips + gun.bulletsPerClip}", shown);
+		Assert.Contains("HUD/ActionsInfo: " + I2.Loc.ScriptLocalization.Get("Picked ammo for") + " | Smg", shown);
+		Assert.Contains("HUD/LowerInfo: \n", shown);
+	}
+
+	[Fact]
+	public void PickupLeftAloneIsGoneAfterSixtySeconds()
+	{
+		Match();
+		var pickups = Object.FindObjectsOfType<WPickupController>();
+		Assert.Equal(6, pickups.Length);
+		FastForward(58);
+		Assert.DoesNotContain(pickups, p => p == null);
+		FastForward(3);
+		Assert.All(pickups, p => Assert.True(p == null));
+	}
+
+	[Fact]
+	public void PauseMenuListsMeStopsControlsSavesOptionsResumesAndLeaves()
+	{
+		Join();
+		TestHost.Play("key Escape", "wait 0.2");
+		Assert.True(Room.isPaused);
+		string shown = TestHost.Shown();
+		Assert.Contains("Panels: PausedPanel", shown);
+		Assert.Contains("PausedPanel/Resume/Label: Resume", shown);
+		int row = Gm.players.Where(p => p.teamName == "Team A").ToList().IndexOf(Gm.myPlayer) + 1;
+		Assert.Contains($"PausedPanel/PlayersTable/Row{row}/Name: {Gm.myPlayer.name}\nPausedPanel/PlayersTable/Row{row}/Kills: 0", shown);
+
+		Assert.True(Time.timeScale < 0.01f);
+		foreach (var control in new[] { "MoveJoystick", "JumpButton", "ActivateButton", "ReloadButton", "ChangeButton" })
+			Assert.Null(GameObject.Find(control));
+
+		TestHost.Play("click PausedPanel/Options", "set PausedPanel/Options/SensitivitySlider 0.9");
+		Assert.Null(GameObject.Find("PlayersTable"));
+		Assert.Equal(0.9f, PlayerPrefs.GetFloat("Sensitivity"));
+		Assert.Equal(0.9f, GameInput.Instance.rotateSensitivity);
+		TestHost.Play("click PausedPanel/Back", "click PausedPanel/Resume", "wait 0.2");
+		Assert.False(Room.isPaused);
+		Assert.Contains("Panels: HUD", TestHost.Shown());
+
+		TestHost.Play("key Escape", "click PausedPanel/Leave Room", "wait 2");
+		Assert.Contains("Scene: MainMenuNGUI", TestHost.Shown());
+	}
+
+	// Holds the soldier 5 m away, 3 degrees right of my aim, for a few frames; gives how far I turned.
+	static float Turned(GameObject me, GameObject soldier)
+	{
+		float yaw = Yaw(me);
+		for (int i = 0; i < 20; i++)
+		{
+			Place(soldier, me, 5, 3);
+			TestHost.Play("wait 0.03");
+		}
+		return Quaternion.Angle(Quaternion.Euler(0, yaw, 0), me.transform.rotation);
+	}
+
+	[Fact]
+	public void AutoAimTurnsMeToAnEnemyInItsConeUnlessSwitchedOffInOptions()
+	{
+		GlobalManager.AUTO_AIM = true;
+		var me = Join();
+		var enemy = Gm.players.First(p => p.teamName == "Team B").shooter;
+		var friend = Gm.players.Skip(1).First(p => p.teamName == "Team A").shooter;
+		Assert.Equal(0, Turned(me, friend), 1);
+		friend.transform.position += Vector3.right * 50;
+		Assert.InRange(Turned(me, enemy), 0.5f, 5);
+		TestHost.Play("key Escape", "click PausedPanel/Options", "set PausedPanel/Options/AutoAimToggle off", "click PausedPanel/Resume", "wait 0.1");
+		Assert.False(GlobalManager.AUTO_AIM);
+		Assert.Equal(0, PlayerPrefs.GetInt("AutoAim"));
+		Assert.Equal(0, Turned(me, enemy));
+	}
+
+	[Fact]
+	public void GTogglesTheFlashlight()
+	{
+		var light = Join().GetComponentInChildren<Flashlight>().flashLight;
+		Assert.False(light.enabled);
+		TestHost.Play("key G");
+		Assert.True(light.enabled);
+		TestHost.Play("key G");
+		Assert.False(light.enabled);
+	}
+
+	[Fact]
+	public void AimingTheSniperHidesItsRenderersAndDrawsTheScope()
+	{
+		ZPlayerPrefs.SetInt("WeaponShop_Equipped_9", 1); // Sniper's profile slot as primary
+		var sniper = Held(Join());
+		Assert.Equal("Sniper", sniper.weaponName);
+		var body = sniper.GetComponent<SniperScope>().renderersToDeactivate[0];
+		Assert.True(body.enabled);
+		TestHost.Play("tap AimButton", "wait 0.1");
+		Assert.True(sniper.aimed);
+		Assert.False(body.enabled);
+		Assert.Contains("texture: Scope", TestHost.Shown());
+		TestHost.Play("tap AimButton", "wait 0.1");
+		Assert.False(sniper.aimed);
+		Assert.True(body.enabled);
+		Assert.DoesNotContain("texture: Scope", TestHost.Shown());
+	}
+}
