@@ -60,7 +60,7 @@ public static class MapScene
 		g.GetComponent<CharacterController>().center = Vector3.up;
 		var damage = g.GetComponent<PlayerDamage>();
 		damage.ragdoll = ragdoll;
-		foreach (var (box, y, size, max) in new[] { ("Head", 1.75f, 0.3f, 20f), ("Body", 1.1f, 0.8f, 10f) })
+		foreach (var (box, y, size, max) in new[] { ("Head", 1.7f, 0.4f, 20f), ("Body", 1.1f, 0.8f, 10f) })
 		{
 			var h = Box(box, g, new Vector3(0, y, 0), Vector3.one * size).gameObject.AddComponent<HitBox>();
 			h.hitBoxName = box;

@@ -138,17 +138,22 @@ namespace UnityEngine
 			Bounds b = own.bounds;
 			Vector3 start = b.center, rel = velocity;
 			var now = new HashSet<Collider>();
+			var entered = new List<RaycastHit>();
 			foreach (var hit in Physics.Slide(ref b, velocity * dt, own, c => true))
 			{
 				velocity -= hit.normal * Vector3.Dot(velocity, hit.normal);
-				if (!now.Add(hit.collider) || touching.Contains(hit.collider)) continue;
+				if (now.Add(hit.collider) && !touching.Contains(hit.collider)) entered.Add(hit);
+			}
+			// Moved first, so the messages find the body touching what it hit.
+			transform.position += b.center - start;
+			touching = now;
+			foreach (var hit in entered)
+			{
 				var contact = new[] { new ContactPoint { point = hit.collider.ClosestPointOnBounds(hit.point), normal = hit.normal } };
 				gameObject.SendMessage("OnCollisionEnter", new Collision { collider = hit.collider, contacts = contact, relativeVelocity = rel }, SendMessageOptions.DontRequireReceiver);
 				contact[0].normal = -hit.normal;
 				hit.collider.gameObject.SendMessage("OnCollisionEnter", new Collision { collider = own, contacts = contact, relativeVelocity = -rel }, SendMessageOptions.DontRequireReceiver);
 			}
-			transform.position += b.center - start;
-			touching = now;
 		}
 	}
 
