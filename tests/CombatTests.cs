@@ -4,18 +4,12 @@ using UnityEngine;
 using Xunit;
 using Object = UnityEngine.Object;
 
-public class CombatTests : IDisposable
+public class CombatTests
 {
 	public CombatTests()
 	{
 		TestHost.Fresh();
 		PlayerPrefs.SetInt("AutoAim", 0);
-	}
-
-	public void Dispose()
-	{
-		GlobalManager.AI_ENABLED = true;
-		GlobalManager.PLAYER_INVULNERABLE = false;
 	}
 
 	static GameManager Gm => GameManager.Instance;

@@ -252,8 +252,9 @@ public class OfflineMatchTests
 	[Fact]
 	public void AutoAimTurnsMeToAnEnemyInItsConeUnlessSwitchedOffInOptions()
 	{
-		GlobalManager.AUTO_AIM = true;
 		var me = Join();
+		GlobalManager.AI_ENABLED = false;
+		foreach (var ai in Object.FindObjectsOfType<AIController>()) ai.Stay();
 		var enemy = Gm.players.First(p => p.teamName == "Team B").shooter;
 		var friend = Gm.players.Skip(1).First(p => p.teamName == "Team A").shooter;
 		Assert.Equal(0, Turned(me, friend), 1);

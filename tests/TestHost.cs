@@ -19,6 +19,8 @@ public static class TestHost
 	public static void Fresh()
 	{
 		Restart();
+		GlobalManager.AI_ENABLED = GlobalManager.AUTO_AIM = true;
+		GlobalManager.PLAYER_INVULNERABLE = false;
 		PlayerPrefs.DeleteAll();
 		PlayerPrefs.Save();
 	}

@@ -3,8 +3,7 @@ using UnityEngine;
 
 public class EasyButton : MonoBehaviour
 {
-	public enum ButtonAnchor { UpperLeft, UpperCenter, UpperRight, MiddleLeft, MiddleCenter, MiddleRight, LowerLeft, LowerCenter, LowerRight }
-	public enum ButtonState { Down, Up, None }
+	public enum ButtonAnchor { LowerLeft = 6, LowerRight = 8 }
 	public delegate void ButtonDownHandler(string buttonName);
 	public delegate void ButtonUpHandler(string buttonName);
 	public static event ButtonDownHandler On_ButtonDown;
@@ -13,7 +12,6 @@ public class EasyButton : MonoBehaviour
 	public ButtonAnchor Anchor = ButtonAnchor.LowerRight;
 	public Vector2 Offset;
 	public Texture2D NormalTexture, ActiveTexture;
-	public ButtonState buttonState = ButtonState.None;
 
 	/// In GUI coordinates: the normal texture's size placed at the anchor, moved by Offset.
 	public Rect GetButtonRect()
@@ -25,7 +23,6 @@ public class EasyButton : MonoBehaviour
 
 	internal void Press(bool down)
 	{
-		buttonState = down ? ButtonState.Down : ButtonState.Up;
 		if (down) On_ButtonDown?.Invoke(name);
 		else On_ButtonUp?.Invoke(name);
 	}

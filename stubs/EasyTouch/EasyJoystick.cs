@@ -3,7 +3,7 @@ using UnityEngine;
 
 public class EasyJoystick : MonoBehaviour
 {
-	public enum JoystickAnchor { UpperLeft, UpperCenter, UpperRight, MiddleLeft, MiddleCenter, MiddleRight, LowerLeft, LowerCenter, LowerRight }
+	public enum JoystickAnchor { LowerLeft = 6, LowerRight = 8 }
 
 	public JoystickAnchor JoyAnchor = JoystickAnchor.LowerLeft;
 	public Vector2 JoystickPositionOffset;

@@ -22,9 +22,9 @@ namespace ExitGames.Client.Photon
 
 public enum ConnectionState { Disconnected, Connecting, Connected, Disconnecting, InitializingApplication }
 
-public enum CloudRegionCode { eu, us, asia, jp, au }
+public enum CloudRegionCode { eu }
 
-public enum PhotonTargets { All, Others, MasterClient, AllBuffered, OthersBuffered }
+public enum PhotonTargets { All, Others, MasterClient, OthersBuffered }
 
 public class ServerSettings
 {
@@ -36,11 +36,7 @@ public class TypedLobby { }
 [AttributeUsage(AttributeTargets.Method)]
 public class PunRPC : Attribute { }
 
-public struct PhotonMessageInfo
-{
-	public PhotonPlayer sender;
-	public PhotonView photonView;
-}
+public struct PhotonMessageInfo { }
 
 public class RoomOptions
 {

@@ -34,7 +34,7 @@ public class PhotonView : UnityEngine.MonoBehaviour
 			return;
 		}
 		if (target == PhotonTargets.Others || target == PhotonTargets.OthersBuffered || target == PhotonTargets.MasterClient && !PhotonNetwork.isMasterClient) return;
-		var info = new PhotonMessageInfo { sender = PhotonNetwork.player, photonView = this };
+		var info = new PhotonMessageInfo();
 		bool found = false;
 		foreach (var mb in GetComponents<UnityEngine.MonoBehaviour>())
 		{

@@ -1,7 +1,7 @@
 // Stand-in for UnityEngine's Application: level loading through the host's scene registry, platform, quit (the engine is not available here).
 namespace UnityEngine
 {
-	public enum ThreadPriority { Low, BelowNormal, Normal, High = 4 }
+	public enum ThreadPriority { BelowNormal, High }
 
 	public static class Application
 	{

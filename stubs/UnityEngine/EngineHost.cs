@@ -41,7 +41,6 @@ namespace UnityEngine
 		public static GameObject Prefab(string name) => new GameObject(name) { asset = true };
 
 		public static void PressKey(KeyCode key) => Input.pending.Add(key);
-		public static void SetAxis(string name, float value) => Input.axes[name] = value;
 
 		/// Destroys the scene's objects except those kept by DontDestroyOnLoad, runs the builder with
 		/// Awake deferred (as Unity deserializing a scene), then wakes the new objects in creation order.
@@ -49,6 +48,8 @@ namespace UnityEngine
 		{
 			foreach (var g in objects.ToArray())
 				if (g.transform.parentT is null && !g.asset && !g.keep) Kill(g);
+			// A load takes a long frame under Unity, so the new scene's first frame runs a fixed step.
+			fixedTime = Time.time - Time.fixedDeltaTime;
 			Application.loadedLevelName = name;
 			Application.loadedLevel = names.IndexOf(name);
 			building++;
@@ -104,7 +105,6 @@ namespace UnityEngine
 				pending = null;
 				LoadScene(n);
 				op.isDone = true;
-				op.progress = 1;
 			}
 		}
 

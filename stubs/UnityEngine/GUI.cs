@@ -3,7 +3,7 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-	public enum TextAnchor { UpperLeft, UpperCenter, UpperRight, MiddleLeft, MiddleCenter, MiddleRight, LowerLeft, LowerCenter, LowerRight }
+	public enum TextAnchor { UpperLeft, MiddleLeft, MiddleCenter }
 
 	public class Font : Object { }
 
@@ -127,7 +127,6 @@ namespace UnityEngine
 		public static void Label(string text, params GUILayoutOption[] options) { GUI.Label(default(Rect), text); }
 		public static void Label(Texture image, params GUILayoutOption[] options) { }
 		public static bool Button(string text, params GUILayoutOption[] options) { return GUI.Press(text); }
-		public static string TextField(string text, params GUILayoutOption[] options) { return GUI.Field(text, -1); }
 		public static string TextField(string text, int maxLength, params GUILayoutOption[] options) { return GUI.Field(text, maxLength); }
 		public static void Space(float pixels) { }
 		public static void FlexibleSpace() { }

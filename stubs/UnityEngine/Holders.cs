@@ -21,10 +21,7 @@ namespace UnityEngine
 		public bool HasProperty(string name) => name == "_Color";
 	}
 
-	public class AudioClip : Object
-	{
-		public float length;
-	}
+	public class AudioClip : Object { }
 
 	public class AudioListener : Behaviour
 	{
@@ -34,24 +31,11 @@ namespace UnityEngine
 	public class AudioSource : Behaviour
 	{
 		public AudioClip clip;
-		public float volume = 1;
-		public bool loop, mute;
-		bool playing;
-		float start;
 
-		public bool isPlaying => playing && (loop || clip != null && Time.time < start + clip.length);
 		public void Play() => PlayDelayed(0);
 		public void PlayDelayed(float delay)
 		{
-			start = Time.time + delay;
-			playing = clip != null;
-			Log(clip);
-		}
-		public void PlayOneShot(AudioClip clip, float volumeScale = 1) => Log(clip);
-		public void Stop() => playing = false;
-		void Log(AudioClip c)
-		{
-			if (c != null) Debug.Log("Audio: play " + c.name + " on " + gameObject.name);
+			if (clip != null) Debug.Log("Audio: play " + clip.name + " on " + gameObject.name);
 		}
 	}
 
@@ -67,12 +51,11 @@ namespace UnityEngine
 	{
 		public string name;
 		public AnimationClip clip;
-		public float speed = 1, time, weight;
+		public float speed = 1, time;
 		public int layer;
 		public bool enabled;
 		internal bool clone;
 		public WrapMode wrapMode;
-		public float length => clip.length;
 	}
 
 	public class Animation : Behaviour
@@ -90,8 +73,6 @@ namespace UnityEngine
 
 		public AnimationState this[string name] => states.Find(s => s.name == name && !s.clone);
 		public bool isPlaying => states.Exists(s => s.enabled);
-		public bool IsPlaying(string name) => states.Exists(s => s.name == name && s.enabled);
-		public AnimationClip GetClip(string name) => this[name]?.clip;
 
 		public void AddClip(AnimationClip clip, string newName)
 		{
@@ -106,15 +87,7 @@ namespace UnityEngine
 			if (s == null) return false;
 			foreach (var o in states) if (o != s && o.layer == s.layer) Stop(o);
 			queue.Clear();
-			return Blend(name, 1);
-		}
-		public void CrossFade(string name, float fadeLength = 0.3f) => Play(name);
-		public bool Blend(string name, float targetWeight = 1, float fadeLength = 0.3f)
-		{
-			var s = this[name];
-			if (s == null) return false;
 			s.enabled = true;
-			s.weight = targetWeight;
 			return true;
 		}
 
@@ -133,7 +106,6 @@ namespace UnityEngine
 			var s = this[name];
 			if (s != null) s.time = 0;
 		}
-		public void Stop() { foreach (var s in states) Stop(s); queue.Clear(); }
 		public void Stop(string name)
 		{
 			var s = this[name];
@@ -148,7 +120,6 @@ namespace UnityEngine
 			var q = queue[0];
 			queue.RemoveAt(0);
 			q.enabled = true;
-			q.weight = 1;
 			states.Add(q);
 		}
 
@@ -169,56 +140,25 @@ namespace UnityEngine
 
 	public class Animator : Behaviour
 	{
-		public float speed = 1;
 		readonly Dictionary<int, object> values = new Dictionary<int, object>();
 
 		public static int StringToHash(string name) => name.GetHashCode();
 		public void SetFloat(int id, float value) => values[id] = value;
-		public void SetFloat(string name, float value) => SetFloat(StringToHash(name), value);
-		public float GetFloat(int id) => values.TryGetValue(id, out var v) ? (float)v : 0;
-		public float GetFloat(string name) => GetFloat(StringToHash(name));
 		public void SetBool(int id, bool value) => values[id] = value;
-		public void SetBool(string name, bool value) => SetBool(StringToHash(name), value);
-		public bool GetBool(int id) => values.TryGetValue(id, out var v) && (bool)v;
-		public bool GetBool(string name) => GetBool(StringToHash(name));
-		public void SetTrigger(string name) => SetBool(name, true);
 	}
 
 	public class ParticleEmitter : Component
 	{
 		public bool emit;
-		public int particleCount;
-		public void Emit() => particleCount++;
-		public void ClearParticles() => particleCount = 0;
 	}
 
-	public class Light : Behaviour
-	{
-		public float intensity = 1, range = 10;
-		public Color color = Color.white;
-	}
+	public class Light : Behaviour { }
 
 	public class MeshRenderer : Renderer { }
 
-	public struct LayerMask
-	{
-		static readonly string[] names = { "Default", "TransparentFX", "Ignore Raycast", null, "Water", "UI" };
-		public int value;
-		public static implicit operator int(LayerMask m) => m.value;
-		public static implicit operator LayerMask(int v) => new LayerMask { value = v };
-		public static int NameToLayer(string name) => Array.IndexOf(names, name);
-		public static int GetMask(params string[] layerNames)
-		{
-			int m = 0;
-			foreach (var n in layerNames) if (NameToLayer(n) >= 0) m |= 1 << NameToLayer(n);
-			return m;
-		}
-	}
-
 	public class Camera : Behaviour
 	{
-		public float fieldOfView = 60, depth;
-		public int cullingMask = -1;
+		public float fieldOfView = 60;
 
 		public static Camera main => EngineHost.Live().OfType<Camera>().FirstOrDefault(c => c.enabled && c.CompareTag("MainCamera"));
 

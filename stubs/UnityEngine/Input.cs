@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine's Input: keys pressed and axes set by the host (the engine is not available here).
+// Stand-in for UnityEngine's Input: keys pressed by the host; no mouse, so axes are 0 (the engine is not available here).
 using System;
 using System.Collections.Generic;
 
@@ -6,24 +6,22 @@ namespace UnityEngine
 {
 	public enum KeyCode
 	{
-		None, Backspace, Tab, Return, Escape, Space, BackQuote,
+		Tab, Return, Escape, Space, BackQuote,
 		Alpha0, Alpha1, Alpha2, Alpha3, Alpha4, Alpha5, Alpha6, Alpha7, Alpha8, Alpha9,
 		A, B, C, D, E, F, G, H, I, J, K, L, M, N, O, P, Q, R, S, T, U, V, W, X, Y, Z,
 		UpArrow, DownArrow, RightArrow, LeftArrow, LeftShift,
 		F1, F2, F3, F4, F5, F6, F7, F8, F9, F10, F11, F12,
-		Mouse0, Mouse1, Mouse2,
 	}
 
 	public static class Input
 	{
 		internal static HashSet<KeyCode> pending = new HashSet<KeyCode>(), down = new HashSet<KeyCode>();
-		internal static readonly Dictionary<string, float> axes = new Dictionary<string, float>();
 
 		/// True during the one frame after EngineHost.PressKey.
 		public static bool GetKeyDown(KeyCode key) => down.Contains(key);
 		public static bool GetKeyDown(string name) => GetKeyDown(name == "`" ? KeyCode.BackQuote
 			: name.Length == 1 && char.IsDigit(name[0]) ? KeyCode.Alpha0 + (name[0] - '0') : Enum.Parse<KeyCode>(name.Replace(" ", ""), true));
-		public static float GetAxis(string axisName) => axes.TryGetValue(axisName, out var v) ? v : 0;
+		public static float GetAxis(string axisName) => 0;
 
 		internal static void NextFrame()
 		{
@@ -35,7 +33,6 @@ namespace UnityEngine
 		{
 			pending.Clear();
 			down.Clear();
-			axes.Clear();
 		}
 	}
 }

@@ -21,8 +21,6 @@ namespace UnityEngine
 			return c;
 		}
 
-		public void StopCoroutine(Coroutine routine) => routine?.Stop();
-
 		public void StopAllCoroutines()
 		{
 			foreach (var c in EngineHost.coroutines.ToArray())

@@ -1,11 +1,11 @@
 // Stand-in for UnityEngine's NavMeshAgent: walks straight to its destination, the whole world being walkable (the engine is not available here).
 namespace UnityEngine
 {
-	public enum NavMeshPathStatus { PathComplete, PathPartial, PathInvalid }
+	public enum NavMeshPathStatus { PathComplete, PathInvalid }
 
 	public class NavMeshAgent : Behaviour
 	{
-		public float speed = 3.5f, angularSpeed = 120, acceleration = 8, stoppingDistance;
+		public float speed = 3.5f, angularSpeed = 120, stoppingDistance;
 		public bool updateRotation = true;
 		public NavMeshPathStatus pathStatus = NavMeshPathStatus.PathComplete;
 		public bool pathPending => false;
@@ -28,7 +28,6 @@ namespace UnityEngine
 
 		public void Stop() { stopped = true; velocity = Vector3.zero; }
 		public void Resume() => stopped = false;
-		public bool Warp(Vector3 position) { transform.position = position; hasPath = false; velocity = Vector3.zero; return true; }
 
 		void Update()
 		{

@@ -20,8 +20,6 @@ namespace UnityEngine
 		public static bool operator ==(Object a, Object b) => a is null ? b is null || b.destroyed : b is null ? a.destroyed : ReferenceEquals(a, b);
 		public static bool operator !=(Object a, Object b) => !(a == b);
 
-		public static Object Instantiate(Object original) => Clone(original, null, null);
-		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) => Clone(original, position, rotation);
 		public static T Instantiate<T>(T original) where T : Object => (T)Clone(original, null, null);
 		public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object => (T)Clone(original, position, rotation);
 
@@ -30,7 +28,6 @@ namespace UnityEngine
 		{
 			if (obj) EngineHost.destroys.Add((obj, Time.time + t));
 		}
-		public static void DestroyImmediate(Object obj) => EngineHost.Kill(obj);
 
 		public static void DontDestroyOnLoad(Object target)
 		{

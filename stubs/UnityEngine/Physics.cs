@@ -5,23 +5,19 @@ using System.Linq;
 
 namespace UnityEngine
 {
-	public enum ForceMode { Force = 0, Impulse = 1, VelocityChange = 2, Acceleration = 5 }
+	public enum ForceMode { Force = 0, Impulse = 1, Acceleration = 5 }
 
 	[Flags]
 	public enum CollisionFlags { None = 0, Sides = 1, Above = 2, Below = 4 }
 
 	public struct ContactPoint
 	{
-		public Vector3 point, normal;
+		public Vector3 normal;
 	}
 
 	public class Collision
 	{
-		public Collider collider;
 		public ContactPoint[] contacts;
-		public Vector3 relativeVelocity;
-		public GameObject gameObject => collider.gameObject;
-		public Transform transform => collider.transform;
 	}
 
 	public partial class Collider
@@ -77,7 +73,7 @@ namespace UnityEngine
 	public class CharacterController : Collider
 	{
 		public Vector3 center;
-		public float radius = 0.5f, height = 2, slopeLimit = 45, stepOffset = 0.3f;
+		public float radius = 0.5f, height = 2, stepOffset = 0.3f;
 		public Vector3 velocity { get; private set; }
 		public CollisionFlags collisionFlags { get; private set; }
 		public bool isGrounded => (collisionFlags & CollisionFlags.Below) != 0;
@@ -136,7 +132,7 @@ namespace UnityEngine
 				return;
 			}
 			Bounds b = own.bounds;
-			Vector3 start = b.center, rel = velocity;
+			Vector3 start = b.center;
 			var now = new HashSet<Collider>();
 			var entered = new List<RaycastHit>();
 			foreach (var hit in Physics.Slide(ref b, velocity * dt, own, c => true))
@@ -149,10 +145,10 @@ namespace UnityEngine
 			touching = now;
 			foreach (var hit in entered)
 			{
-				var contact = new[] { new ContactPoint { point = hit.collider.ClosestPointOnBounds(hit.point), normal = hit.normal } };
-				gameObject.SendMessage("OnCollisionEnter", new Collision { collider = hit.collider, contacts = contact, relativeVelocity = rel }, SendMessageOptions.DontRequireReceiver);
+				var contact = new[] { new ContactPoint { normal = hit.normal } };
+				gameObject.SendMessage("OnCollisionEnter", new Collision { contacts = contact }, SendMessageOptions.DontRequireReceiver);
 				contact[0].normal = -hit.normal;
-				hit.collider.gameObject.SendMessage("OnCollisionEnter", new Collision { collider = own, contacts = contact, relativeVelocity = -rel }, SendMessageOptions.DontRequireReceiver);
+				hit.collider.gameObject.SendMessage("OnCollisionEnter", new Collision { contacts = contact }, SendMessageOptions.DontRequireReceiver);
 			}
 		}
 	}

@@ -1,11 +1,11 @@
 // Stand-in for UnityEngine's Screen, QualitySettings, SystemInfo, Resolution and RuntimePlatform, as a desktop player reports them (the engine is not available here).
 namespace UnityEngine
 {
-	public enum RuntimePlatform { WindowsPlayer = 2, IPhonePlayer = 8, Android = 11, LinuxPlayer = 13 }
+	public enum RuntimePlatform { IPhonePlayer = 8, Android = 11, LinuxPlayer = 13 }
 
 	public struct Resolution
 	{
-		public int width, height, refreshRate;
+		public int width, height;
 	}
 
 	public static class Screen
@@ -16,7 +16,7 @@ namespace UnityEngine
 		public static bool fullScreen { get; set; }
 		public static bool lockCursor { get; set; }
 		public static Resolution[] resolutions => new[] { R(800, 600), R(1280, 720), R(1920, 1080) };
-		static Resolution R(int w, int h) => new Resolution { width = w, height = h, refreshRate = 60 };
+		static Resolution R(int w, int h) => new Resolution { width = w, height = h };
 
 		public static void SetResolution(int width, int height, bool fullscreen)
 		{
