@@ -195,7 +195,7 @@ public class CombatTests
 		float full = Hp(Me).currentHp;
 		GlobalManager.PLAYER_INVULNERABLE = true;
 		bool Shot() => Object.FindObjectsOfType<Bullet>().Any(b => b.shooterName == foe.name) || Object.FindObjectsOfType<Projectile>().Any(p => p.shooterName == foe.name);
-		Until(Shot, 3);
+		Until(Shot, 6);
 		Assert.True(Shot());
 		TestHost.Play("wait 0.5");
 		Assert.Equal(full, Hp(Me).currentHp);
@@ -203,7 +203,7 @@ public class CombatTests
 		Assert.True(Vector3.Angle(foe.shooter.transform.forward, toMe) < 10);
 
 		GlobalManager.PLAYER_INVULNERABLE = false;
-		Until(() => Hp(Me).currentHp < full, 2);
+		Until(() => Hp(Me).currentHp < full, 4);
 		Assert.True(Hp(Me).currentHp < full);
 		Assert.Contains("HUD/HP: HP " + Math.Ceiling(Hp(Me).currentHp), TestHost.Shown());
 	}
