@@ -205,7 +205,7 @@ public class RoomMultiplayerMenu : Photon.MonoBehaviour {
 	{
 		PhotonNetwork.player.SetCustomProperties(new Hashtable { { "TeamName", teamName } });
 
-		Transform spawnPoint = GetFreeSpawnPoint(spawnPoints);
+		Transform spawnPoint = GameUtils.GetFreeSpawnPoint(spawnPoints);
 		myPlayer = PhotonNetwork.Instantiate(playerPrefab.name, spawnPoint.position, spawnPoint.rotation, 0);
 		myPlayer.name = PhotonNetwork.player.name;
 
@@ -214,17 +214,6 @@ public class RoomMultiplayerMenu : Photon.MonoBehaviour {
 		roomCamera.SetActive(false);
 
 		myPlayer.GetComponentInChildren<WeaponManager>().SetPlayerWeapon(string.Empty);
-	}
-
-	/// <summary>
-	/// A random point at least 15 units from every character, or any point when none is that far.
-	/// </summary>
-	Transform GetFreeSpawnPoint(List<Transform> spawnPoints)
-	{
-		CharacterController[] characters = FindObjectsOfType<CharacterController>();
-		List<Transform> free = spawnPoints.FindAll(point => System.Array.TrueForAll(characters, character => Vector3.Distance(point.position, character.transform.position) >= 15f));
-		if (free.Count == 0) free = spawnPoints;
-		return free[Random.Range(0, free.Count)];
 	}
 
 	public void LeaveRoom()
