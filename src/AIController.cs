@@ -364,14 +364,14 @@ public class AIController : MonoBehaviour
 		}
 		else
 		{
-			// Scans every 0.5 s. DEATHMATCH treats everyone as an enemy; other modes only players
-			// whose team name differs.
+			// Scans every 0.5 s. DEATHMATCH, or DM without a mission, treats everyone as an enemy; other
+			// modes only players whose team name differs.
 			lookForTargetTimer = 0.5f;
 			string mine_teamName = playerInfo.teamName;
 			enemies.Clear();
 			foreach(GameManager.Player otherPlayer in gameManager.players)
 			{
-				if(GlobalManager.Instance.missions.GetCurrentMissionType() == MissionsManager.MissionType.DEATHMATCH
+				if((gameMode == "DM" && !GlobalManager.Instance.missions.MissionIsActive()) || GlobalManager.Instance.missions.GetCurrentMissionType() == MissionsManager.MissionType.DEATHMATCH
 				   || mine_teamName.CompareTo (otherPlayer.teamName) != 0)
 				{
 					if(otherPlayer != playerInfo)
@@ -783,7 +783,7 @@ public class AIController : MonoBehaviour
 		}
 
 		string gameMode = GameManager.gameMode;
-		// TDM uses the team name; online DM and DEATHMATCH put everyone in one faction; mission
+		// TDM uses the team name; DM and DEATHMATCH put everyone in one faction; mission
 		// modes choose a side by isEnemy. An empty result joins no faction.
 		if (gameMode == "TDM" || GlobalManager.Instance.missions.GetCurrentMissionType() == MissionsManager.MissionType.TEAM_DEATHMATCH)
 		{
@@ -797,7 +797,7 @@ public class AIController : MonoBehaviour
 		{
 			faction = "Player";
 		}
-		else if (GlobalManager.Instance.missions.GetCurrentMissionType() == MissionsManager.MissionType.DEATHMATCH)
+		else if ((gameMode == "DM" && !GlobalManager.Instance.missions.MissionIsActive()) || GlobalManager.Instance.missions.GetCurrentMissionType() == MissionsManager.MissionType.DEATHMATCH)
 		{
 			faction = "Player";
 		}

@@ -99,7 +99,7 @@ public class AutoAimController : MonoBehaviour
 				enemyFactions.Add("Team A");
 			}
 		}
-		else if (GlobalManager.Instance.missions.GetCurrentMissionType() == MissionsManager.MissionType.DEATHMATCH)
+		else if ((GameManager.gameMode == "DM" && !GlobalManager.Instance.missions.MissionIsActive()) || GlobalManager.Instance.missions.GetCurrentMissionType() == MissionsManager.MissionType.DEATHMATCH)
 		{
 			enemyFactions.Add("Player");
 		}

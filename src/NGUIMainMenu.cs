@@ -923,6 +923,7 @@ public class NGUIMainMenu : Photon.MonoBehaviour
 	{
 		if (GlobalManager.IS_DEMO)
 		{
+			popupBoxState = "message";
 			ShowPopupBox("Single-player missions are not available in demo version.", false);
 			return;
 		}
@@ -943,6 +944,7 @@ public class NGUIMainMenu : Photon.MonoBehaviour
 	{
 		if (GlobalManager.IS_DEMO)
 		{
+			popupBoxState = "message";
 			ShowPopupBox("Single-player missions are not available in demo version.", false);
 			return;
 		}
@@ -975,6 +977,7 @@ public class NGUIMainMenu : Photon.MonoBehaviour
 	{
 		if (GlobalManager.IS_DEMO)
 		{
+			popupBoxState = "message";
 			ShowPopupBox("Single-player missions are not available in demo version.", false);
 			return;
 		}
@@ -1003,6 +1006,7 @@ public class NGUIMainMenu : Photon.MonoBehaviour
 	{
 		if (GlobalManager.IS_DEMO)
 		{
+			popupBoxState = "message";
 			ShowPopupBox("Single-player missions are not available in demo version.", false);
 			return;
 		}

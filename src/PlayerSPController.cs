@@ -201,7 +201,7 @@ public class PlayerSPController : MonoBehaviour
             faction = "Player";
             // Online deathmatch
         }
-        else if (GlobalManager.Instance.missions.GetCurrentMissionType() == MissionsManager.MissionType.DEATHMATCH)
+        else if ((gameMode == "DM" && !GlobalManager.Instance.missions.MissionIsActive()) || GlobalManager.Instance.missions.GetCurrentMissionType() == MissionsManager.MissionType.DEATHMATCH)
         {
             faction = "Player";
         }

@@ -151,7 +151,6 @@ public static class MapScene
 	{
 		var g = Object.Instantiate(Prefabs.Global());
 		Object.DontDestroyOnLoad(g);
-		Object.DontDestroyOnLoad(Object.Instantiate(Prefabs.VO()));
 		var gm = g.GetComponent<GlobalManager>();
 		var p = gm.profile;
 		gm.OnlineGame = false;
@@ -163,6 +162,8 @@ public static class MapScene
 	static void Build()
 	{
 		if (!GlobalManager.Instance) Globals();
+		// ConnectMenu makes the global managers but no VOManager.
+		if (!VOManager.Instance) Object.DontDestroyOnLoad(Object.Instantiate(Prefabs.VO()));
 
 		bullet = Prefab("Bullet", typeof(Bullet));
 		bullet.GetComponent<Bullet>().impactObjects = new List<GameObject>();
@@ -247,7 +248,8 @@ public static class MapScene
 		m.roomLabelName = Label(g, "RoomLabel");
 		m.missionInfoLabel = Label(m.missionInfoObj = Go("MissionInfo", g), "MissionLabel");
 		var table = m.playerListTableObj = Go("PlayersTable", g);
-		m.playerListTable = Enumerable.Range(0, 12).Select(i =>
+		// Twelve players at most, and the two team header rows of a team match.
+		m.playerListTable = Enumerable.Range(0, 14).Select(i =>
 		{
 			var r = Go("Row" + i, table);
 			return new NGUIGameMenu.PlayerListEntry { obj = r, playerNameLabel = Label(r, "Name"), killsLabel = Label(r, "Kills"), deathsLabel = Label(r, "Deaths"), pingLabel = Label(r, "Ping") };
