@@ -63,15 +63,6 @@ public class CombatTests
 		g.transform.eulerAngles = new Vector3(0, yaw, 0);
 	}
 
-	static void Until(Func<bool> done, float seconds)
-	{
-		for (float t = 0; t < seconds && !done(); t += 0.1f) TestHost.Play("wait 0.1");
-	}
-
-	// A body nobody plays, killed by shooter through PlayerDamage.
-	static void Kill(string shooter) =>
-		new GameObject("Target").AddComponent<PlayerDamage>().TotalDamage(1000, shooter, "Smg", "Body", Vector3.zero);
-
 	[Fact]
 	public void MyBulletsHurtAndKillAnEnemyWhoComesBackAndTheScoresShowIt()
 	{
@@ -88,12 +79,12 @@ public class CombatTests
 		Assert.Equal(100 - smg.machineGun.damage * smg.DamageFactor, hp.currentHp, 3);
 
 		TestHost.Play("press ActivateButton");
-		Until(hp.IsDead, 2);
+		TestHost.Until(hp.IsDead);
 		TestHost.Play("release ActivateButton", "wait 0.1");
 		Assert.Equal((1, 0, 0, 1, 1, 0), (Me.kills, Me.deaths, foe.kills, foe.deaths, Gm.Team1Score, Gm.Team2Score));
 		Assert.Contains("HUD/TeamScore/Blue: 1\nHUD/TeamScore/Red: 0", TestHost.Shown());
 
-		TestHost.Play("wait 0.6");
+		TestHost.Until(() => foe.shooter && foe.shooter != body);
 		Assert.True(foe.shooter && foe.shooter != body);
 		Assert.InRange(foe.shooter.transform.position.x, 25, 30);
 		Assert.Equal(Hp(foe).hp, Hp(foe).currentHp);
@@ -118,8 +109,8 @@ public class CombatTests
 		Put(mate, -1.2f, 12.8f, 180);
 		var bodies = new[] { near, far, mate };
 		foreach (var b in bodies) b.GetComponent<PlayerDamage>().ChangeHP(500);
-		TestHost.Play("tap ActivateButton", "wait 0.3");
-
+		TestHost.Play("tap ActivateButton");
+		TestHost.Until(() => Object.FindObjectsOfType<ExplosionDamage>().Any());
 		var blast = Object.FindObjectsOfType<ExplosionDamage>().Single(e => e.shooterName == Me.name).transform.position;
 		var lost = bodies.Select(b => 500 - b.GetComponent<PlayerDamage>().currentHp).ToArray();
 		float Expected(GameObject g) => g.GetComponentsInChildren<HitBox>()
@@ -167,8 +158,7 @@ public class CombatTests
 	[Fact]
 	public void WhenIDieTheEnemyScoresAndIComeBackWhileTheRoundGoesOn()
 	{
-		JoinHeld();
-		var foe = Team("Team B")[0];
+		var foe = JoinAgainstOne();
 		var body = Me.shooter;
 		var hp = body.GetComponent<PlayerDamage>();
 		hp.respawnTime = 0.5f;
@@ -177,11 +167,12 @@ public class CombatTests
 		Assert.Equal((1, 1, 0, 1), (Me.deaths, foe.kills, Gm.Team1Score, Gm.Team2Score));
 		Assert.Contains("HUD/HP: HP 0", TestHost.Shown());
 		Assert.Equal("RoomCamera", Camera.main.name);
-		TestHost.Play("wait 0.6");
+		TestHost.Until(() => Me.shooter && Me.shooter != body);
 		var room = Object.FindObjectOfType<RoomSingleplayerMenu>();
 		Assert.False(room.roundEnded);
 		Assert.True(Me.shooter && Me.shooter != body);
 		Assert.Equal(-30, Me.shooter.transform.position.x, 3);
+		TestHost.Until(() => TestHost.Shown().Contains("HUD/HP: HP " + Hp(Me).hp));
 		Assert.Contains("HUD/HP: HP " + Hp(Me).hp, TestHost.Shown());
 		Assert.Equal("LookObject", Camera.main.name);
 	}
@@ -195,15 +186,15 @@ public class CombatTests
 		float full = Hp(Me).currentHp;
 		GlobalManager.PLAYER_INVULNERABLE = true;
 		bool Shot() => Object.FindObjectsOfType<Bullet>().Any(b => b.shooterName == foe.name) || Object.FindObjectsOfType<Projectile>().Any(p => p.shooterName == foe.name);
-		Until(Shot, 6);
+		TestHost.Until(Shot);
 		Assert.True(Shot());
-		TestHost.Play("wait 0.5");
+		float Angle() => Vector3.Angle(foe.shooter.transform.forward, Me.shooter.transform.position - foe.shooter.transform.position);
+		TestHost.Until(() => Angle() < 10);
+		Assert.True(Angle() < 10);
 		Assert.Equal(full, Hp(Me).currentHp);
-		var toMe = Me.shooter.transform.position - foe.shooter.transform.position;
-		Assert.True(Vector3.Angle(foe.shooter.transform.forward, toMe) < 10);
 
 		GlobalManager.PLAYER_INVULNERABLE = false;
-		Until(() => Hp(Me).currentHp < full, 4);
+		TestHost.Until(() => Hp(Me).currentHp < full);
 		Assert.True(Hp(Me).currentHp < full);
 		Assert.Contains("HUD/HP: HP " + Math.Ceiling(Hp(Me).currentHp), TestHost.Shown());
 	}
@@ -218,7 +209,7 @@ public class CombatTests
 		var waypoint = Object.FindObjectsOfType<GalraTix.AiWaypoint>().Single(w => Vector3.Distance(w.transform.position, agent.destination) < 0.01f);
 		Assert.False(waypoint.GetIsFree());
 		var from = foe.shooter.transform.position;
-		TestHost.Play("wait 0.5");
+		TestHost.Until(() => Vector3.Distance(foe.shooter.transform.position, from) > 1);
 		Assert.True(foe.shooter.GetComponent<GalraTix.Brain>().HasGoal(GalraTix.eGoalType.PATROL));
 		Assert.Equal(waypoint.transform.position, agent.destination);
 		var step = foe.shooter.transform.position - from;
@@ -233,15 +224,14 @@ public class CombatTests
 		Join();
 		Assert.Equal("Deathmatch mission\nVictory at 25 kills", NGUIGameMenu.Instance.roomLabelName.text);
 		// The announcer keeps quiet for the first 5 s of game time (its group cooldown starts at 0).
-		Until(() => Time.time > 5.1f, 6);
-		for (int i = 0; i < 25; i++) Kill(Me.name);
-		TestHost.Play("wait 0.5");
-		Assert.Contains("EndPanelSPWin/Label: Kills: 25\nReward: 125 $\n+250 XP", TestHost.Shown());
+		TestHost.Until(() => Time.time > 5.1f);
+		for (int i = 0; i < 25; i++) TestHost.Kill(Me.name);
+		TestHost.Shows("EndPanelSPWin/Label: Kills: 25\nReward: 125 $\n+250 XP");
 		Assert.True(Logged("Audio: play KILL on VOManager"));
 		Assert.True(Logged("Audio: play WIN_MISSION on VOManager"));
 
 		TestHost.Play("click EndPanelSPWin/ContinueButton");
-		Until(() => TestHost.Shown().Contains("Panels: UpBar, MainPanel"), 4);
+		TestHost.Shows("Panels: UpBar, MainPanel");
 		string shown = TestHost.Shown();
 		Assert.Contains("Scene: MainMenuNGUI", shown);
 		Assert.Contains("UpBar/CashLabel: 125", shown);
@@ -260,12 +250,13 @@ public class CombatTests
 		Join();
 		var old = Gm;
 		var foe = Team("Team B")[0];
-		for (int i = 0; i < 25; i++) Kill(foe.name);
-		TestHost.Play("wait 0.5");
-		Assert.Contains("EndPanelSPLose/Label: Kills: 0\nReward: 0 $\n+0 XP", TestHost.Shown());
+		for (int i = 0; i < 25; i++) TestHost.Kill(foe.name);
+		TestHost.Shows("EndPanelSPLose/Label: Kills: 0\nReward: 0 $\n+0 XP");
 		Assert.True(Logged("Audio: play LOSE_MISSION on VOManager"));
 
-		TestHost.Play("click EndPanelSPLose/RestartButton", "wait 0.5");
+		TestHost.Play("click EndPanelSPLose/RestartButton");
+		TestHost.Until(() => Gm && Gm != old);
+		TestHost.Shows("PausedPanel/Join/Label: Join");
 		string shown = TestHost.Shown();
 		Assert.Contains("Scene: Factory", shown);
 		Assert.Contains("PausedPanel/Join/Label: Join", shown);

@@ -1,3 +1,4 @@
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -36,17 +37,36 @@ public class ConnectMenuTests
 		Assert.Equal("Snow", Application.loadedLevelName);
 	}
 
+	// From this menu the map makes its own VOManager: my kill and the round end run through it.
 	[Fact]
-	public void PlayOfflineContinueLoadsTheChosenMap()
+	public void PlayOfflineContinueLoadsTheChosenMapWhereTheTableListsAllAndTheRoundEndPaysOnce()
 	{
-		TestHost.Play("gui Play offline", "wait 1.5");
-		Assert.Contains("label: Offline battle", TestHost.Shown());
+		TestHost.Play("gui Play offline");
+		TestHost.Shows("label: Offline battle");
 		Assert.False(GlobalManager.Instance.OnlineGame);
-		TestHost.Play("gui 6", "gui TeamDeathmatch", "gui Ship", "gui Continue", "wait 1");
-		Assert.Equal(6, GameManager.maxPlayers);
+		TestHost.Play("gui 12", "gui TeamDeathmatch", "gui Ship", "gui Continue");
+		TestHost.Shows("Scene: Ship");
+		Assert.Equal(12, GameManager.maxPlayers);
 		Assert.Equal("TDM", GameManager.gameMode);
 		Assert.Equal("Ship", GameManager.mapName);
-		Assert.Equal("Ship", Application.loadedLevelName);
 		Assert.Null(PhotonNetwork.room);
+		var gm = GameManager.Instance;
+		TestHost.Shows("PausedPanel/Join/Label: Join");
+		string shown = TestHost.Shown();
+		Assert.Equal(12, gm.players.Count);
+		Assert.All(gm.players.Skip(1), p => Assert.Matches("PausedPanel/PlayersTable/Row1?[0-9]/Name: " + p.name + "\n", shown));
+
+		TestHost.Play("click PausedPanel/Join");
+		TestHost.Shows("Panels: HUD");
+		var foe = gm.players.First(p => p.shooter && p.teamName != gm.myPlayer.teamName);
+		foe.shooter.GetComponent<PlayerDamage>().TotalDamage(1000, gm.myPlayer.name, "Smg", "Body", Vector3.zero);
+		Assert.Equal(1, gm.myPlayer.kills);
+		for (int i = 0; i < 25; i++) TestHost.Kill(foe.name);
+		TestHost.Shows("EndPanelSPLose/Label: Kills: 1\nReward: 5 $\n+10 XP");
+		TestHost.Until(() => Time.timeScale < 0.01f);
+		Assert.True(Time.timeScale < 0.01f);
+		TestHost.Kill(foe.name);
+		TestHost.Play("wait 0.1");
+		Assert.Equal(5, GlobalManager.Instance.profile.Cash);
 	}
 }

@@ -143,6 +143,9 @@ public class MainMenuTests
 		TestHost.Play("click MissionsPanel/MissionOne/PlayButton");
 		Assert.Contains("PopupBox/Message: Single-player missions are not available in demo version.", TestHost.Shown());
 		Assert.Equal("MainMenuNGUI", Application.loadedLevelName);
+		TestHost.Play("key Escape");
+		Assert.False(Open("PopupBox"));
+		TestHost.Shows("Panels: UpBar, MissionsPanel");
 	}
 
 	[Fact]

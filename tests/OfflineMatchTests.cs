@@ -27,7 +27,8 @@ public class OfflineMatchTests
 	static GameObject Join()
 	{
 		Match();
-		TestHost.Play("click PausedPanel/Join", "wait 0.3");
+		TestHost.Play("click PausedPanel/Join");
+		TestHost.Shows("Panels: HUD");
 		return Gm.myPlayer.shooter;
 	}
 
@@ -80,7 +81,8 @@ public class OfflineMatchTests
 		Assert.True(ai.Count(p => p.teamName == "Team A") < ai.Count(p => p.teamName == "Team B"));
 		foreach (var p in ai.Where(p => p.teamName == "Team B").Take(2)) p.teamName = "Team A";
 
-		TestHost.Play("click PausedPanel/Join", "wait 0.3");
+		TestHost.Play("click PausedPanel/Join");
+		TestHost.Until(() => !Room.isPaused);
 		var me = Gm.myPlayer.shooter;
 		Assert.Equal("Team B", Gm.myPlayer.teamName);
 		Assert.Contains(Room.team_2.spawnPoints, t => Vector3.Distance(t.position, me.transform.position) < 0.5f);
@@ -100,8 +102,10 @@ public class OfflineMatchTests
 		var motor = me.GetComponent<FPScontroller>();
 		Vector3 start = me.transform.position, forward = me.transform.forward;
 		float yaw = Yaw(me);
-		TestHost.Play("stick 0 1", "wait 0.3", "stick 0 0", "wait 0.1");
-		Assert.InRange(Vector3.Dot(me.transform.position - start, forward), 1.6f, 3f); // full stick runs: 7 m/s, walking would cover 1.2 m
+		TestHost.Play("stick 0 1", "wait 0.3");
+		Assert.Equal(motor.movement.RunSpeed, motor.movement.velocity.magnitude, 1); // full stick runs
+		TestHost.Play("stick 0 0", "wait 0.1");
+		Assert.True(Vector3.Dot(me.transform.position - start, forward) > 1);
 		Assert.Equal(0, Vector3.Cross(me.transform.position - start, forward).magnitude, 1);
 
 		TestHost.Play("swipe 100 50", "wait 0.1");
@@ -109,9 +113,10 @@ public class OfflineMatchTests
 		Assert.True(Pitch(me) < -2);
 
 		float ground = me.transform.position.y;
-		TestHost.Play("tap JumpButton", "wait 0.2");
+		TestHost.Play("tap JumpButton");
+		TestHost.Until(() => me.transform.position.y > ground + 0.3f);
 		Assert.True(me.transform.position.y > ground + 0.3f);
-		TestHost.Play("wait 1");
+		TestHost.Until(() => motor.grounded);
 		Assert.Equal(ground, me.transform.position.y, 1);
 
 		TestHost.Play("tap StandupButton", "wait 0.1");
@@ -135,14 +140,16 @@ public class OfflineMatchTests
 		Assert.InRange(left, 1, 28);
 		Assert.Contains($"HUD/Ammo: {left} / {clips}", TestHost.Shown());
 
-		TestHost.Play("tap ReloadButton", "wait " + (smg.machineGun.reloadTime + 0.3f));
-		Assert.Contains($"HUD/Ammo: 30 / {clips - (30 - left)}", TestHost.Shown());
+		TestHost.Play("tap ReloadButton");
+		TestHost.Shows($"HUD/Ammo: 30 / {clips - (30 - left)}");
 
-		TestHost.Play("tap ChangeButton", "wait 0.7");
+		TestHost.Play("tap ChangeButton");
+		TestHost.Until(() => Held(me).weaponName == "Pistol" && Held(me).gameObject.activeSelf);
 		Assert.Equal("Pistol", Held(me).weaponName);
 		Assert.False(smg.gameObject.activeSelf);
-		Assert.Contains($"HUD/Ammo: 12 / {Held(me).machineGun.clips}", TestHost.Shown());
-		TestHost.Play("tap ChangeLeftButton", "wait 0.7");
+		TestHost.Shows($"HUD/Ammo: 12 / {Held(me).machineGun.clips}");
+		TestHost.Play("tap ChangeLeftButton");
+		TestHost.Until(() => Held(me) == smg);
 		Assert.Same(smg, Held(me));
 	}
 
@@ -156,7 +163,7 @@ public class OfflineMatchTests
 		TestHost.Play("press ActivateButton", "wait 0.3", "release ActivateButton", "tap ChangeButton", "wait 0.3");
 		Assert.Equal("Smg", Held(me).weaponName);
 		Assert.Equal(0, gun.bulletsLeft);
-		TestHost.Play("wait " + gun.reloadTime);
+		TestHost.Until(() => gun.bulletsLeft > 0);
 		Assert.Equal(gun.bulletsPerClip, gun.bulletsLeft);
 		Assert.Equal(clips - gun.bulletsPerClip, gun.clips);
 	}
@@ -167,11 +174,13 @@ public class OfflineMatchTests
 		var me = Join();
 		var pickup = Object.FindObjectsOfType<WPickupController>().OrderBy(p => Vector3.Distance(p.transform.position, me.transform.position)).First().gameObject;
 		string weapon = pickup.name.Replace("Pickup(Clone)", "");
-		TestHost.Play("stick 0 1", "wait 0.5", "stick 0 0", "wait 0.2");
-		Assert.Contains("HUD/LowerInfo: Pick up " + GlobalDefines.GetWeaponAlias(weapon), TestHost.Shown());
+		TestHost.Play("stick 0 1");
+		TestHost.Shows("HUD/LowerInfo: Pick up " + GlobalDefines.GetWeaponAlias(weapon));
+		TestHost.Play("stick 0 0", "wait 0.1");
 		Assert.NotNull(GameObject.Find("PickupButton"));
 
-		TestHost.Play("click HUD/PickupButton", "wait 0.2");
+		TestHost.Play("click HUD/PickupButton");
+		TestHost.Until(() => Held(me).weaponName == weapon);
 		Assert.Equal(weapon, Held(me).weaponName);
 		Assert.True(Held(me).gameObject.activeSelf);
 		Assert.True(pickup == null);
@@ -188,7 +197,9 @@ public class OfflineMatchTests
 		int clips = gun.clips;
 		var pickup = Object.FindObjectsOfType<WPickupController>().First(p => p.name == "SmgPickup(Clone)").gameObject;
 		pickup.transform.position = me.transform.position + me.transform.right * 3;
-		TestHost.Play("stick 1 0", "wait 0.5", "stick 0 0", "wait 0.1");
+		TestHost.Play("stick 1 0");
+		TestHost.Until(() => pickup == null);
+		TestHost.Play("stick 0 0", "wait 0.1");
 		Assert.Equal(clips + gun.bulletsPerClip, gun.clips);
 		Assert.True(pickup == null);
 		string shown = TestHost.Shown();
@@ -201,6 +212,7 @@ public class OfflineMatchTests
 	public void PickupLeftAloneIsGoneAfterSixtySeconds()
 	{
 		Match();
+		GlobalManager.AI_ENABLED = false;
 		var pickups = Object.FindObjectsOfType<WPickupController>();
 		Assert.Equal(6, pickups.Length);
 		FastForward(58);
@@ -213,10 +225,10 @@ public class OfflineMatchTests
 	public void PauseMenuListsMeStopsControlsSavesOptionsResumesAndLeaves()
 	{
 		Join();
-		TestHost.Play("key Escape", "wait 0.2");
+		TestHost.Play("key Escape");
+		TestHost.Shows("Panels: PausedPanel");
 		Assert.True(Room.isPaused);
 		string shown = TestHost.Shown();
-		Assert.Contains("Panels: PausedPanel", shown);
 		Assert.Contains("PausedPanel/Resume/Label: Resume", shown);
 		int row = Gm.players.Where(p => p.teamName == "Team A").ToList().IndexOf(Gm.myPlayer) + 1;
 		Assert.Contains($"PausedPanel/PlayersTable/Row{row}/Name: {Gm.myPlayer.name}\nPausedPanel/PlayersTable/Row{row}/Kills: 0", shown);
@@ -229,12 +241,12 @@ public class OfflineMatchTests
 		Assert.Null(GameObject.Find("PlayersTable"));
 		Assert.Equal(0.9f, PlayerPrefs.GetFloat("Sensitivity"));
 		Assert.Equal(0.9f, GameInput.Instance.rotateSensitivity);
-		TestHost.Play("click PausedPanel/Back", "click PausedPanel/Resume", "wait 0.2");
+		TestHost.Play("click PausedPanel/Back", "click PausedPanel/Resume");
+		TestHost.Shows("Panels: HUD");
 		Assert.False(Room.isPaused);
-		Assert.Contains("Panels: HUD", TestHost.Shown());
 
-		TestHost.Play("key Escape", "click PausedPanel/Leave Room", "wait 2");
-		Assert.Contains("Scene: MainMenuNGUI", TestHost.Shown());
+		TestHost.Play("key Escape", "click PausedPanel/Leave Room");
+		TestHost.Shows("Scene: MainMenuNGUI");
 	}
 
 	// Holds the soldier 5 m away, 3 degrees right of my aim, for a few frames; gives how far I turned.
@@ -264,6 +276,28 @@ public class OfflineMatchTests
 		Assert.False(GlobalManager.AUTO_AIM);
 		Assert.Equal(0, PlayerPrefs.GetInt("AutoAim"));
 		Assert.Equal(0, Turned(me, enemy));
+	}
+
+	[Fact]
+	public void InADeathmatchWithoutAMissionTheAiFightEachOtherAndAutoAimTurnsMeToOne()
+	{
+		GameManager.gameMode = "DM";
+		var me = Join();
+		var ai = Gm.players.Where(p => p != Gm.myPlayer).Select(p => p.shooter).ToList();
+		foreach (var g in ai.Skip(2)) Object.Destroy(g);
+		me.transform.position = new Vector3(95, 0, 95);
+		ai[0].transform.position = new Vector3(0, 0, 0);
+		ai[1].transform.position = new Vector3(0, 0, 8);
+		ai[1].transform.eulerAngles = new Vector3(0, 180, 0);
+		var hp = ai.Take(2).Select(g => g.GetComponent<PlayerDamage>()).ToList();
+		bool Hurt() => hp.Any(h => h.currentHp < h.hp);
+		TestHost.Until(Hurt);
+		Assert.True(Hurt());
+		Assert.DoesNotContain(EngineHost.Logs, l => l.Contains("Invalid faction name"));
+
+		GlobalManager.AI_ENABLED = false;
+		foreach (var c in Object.FindObjectsOfType<AIController>()) c.Stay();
+		Assert.InRange(Turned(me, ai[0]), 0.5f, 5);
 	}
 
 	[Fact]

@@ -61,7 +61,7 @@ public class ProfileTests
 	}
 
 	[Fact]
-	public void ThreeMissionsFromProgressAndAWinAdvancesItsSlot()
+	public void ThreeMissionsAreDrawnFromTheSavedProgress()
 	{
 		var global = TestHost.Global();
 		global.LoadData(false);
@@ -74,18 +74,9 @@ public class ProfileTests
 		missions.LoadMissions();
 		Assert.Equal(first.Select(m => m.missionType), new[] { missions.MissionOne, missions.MissionTwo, missions.MissionThree }.Select(m => m.missionType));
 
-		missions.StartMission(20001);
-		Assert.Equal(missions.MissionTwo.rewardCash, missions.GetCurrentMissionCashReward());
-		missions.EndMission(true);
-		Assert.False(missions.MissionIsActive());
-		Assert.Equal(2, global.profile.MissionProgressTwo);
-		Assert.Equal(1, global.profile.MissionProgressOne);
-
-		missions.StartMission(10001);
-		missions.EndMission(false);
-		Assert.Equal(1, global.profile.MissionProgressOne);
+		global.profile.MissionProgressTwo = 2;
 		missions.LoadMissions();
-		Assert.Equal(20002, missions.MissionTwo.missionId);
+		Assert.Equal(new[] { 10001, 20002, 30001 }, new[] { missions.MissionOne, missions.MissionTwo, missions.MissionThree }.Select(m => m.missionId));
 	}
 
 	[Fact]

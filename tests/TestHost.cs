@@ -1,10 +1,24 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using UnityEngine;
 using Xunit;
+using Xunit.Sdk;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
+[assembly: NoExceptionLogged]
+
+/// After each test: the test fails over an exception the game logged.
+public sealed class NoExceptionLoggedAttribute : BeforeAfterTestAttribute
+{
+	public override void After(MethodInfo test)
+	{
+		string e;
+		lock (EngineHost.Logs) e = EngineHost.Logs.FirstOrDefault(l => l.StartsWith("Exception: "));
+		if (e != null) throw new XunitException("The game logged " + e);
+	}
+}
 
 /// Starts each test on a fresh engine and an empty prefs file, with the start's scenes and commands.
 public static class TestHost
@@ -30,6 +44,8 @@ public static class TestHost
 	{
 		EngineHost.Reset();
 		PhotonCloud.Reset();
+		// GameManager's static match settings (mode, players, mission) back to their start values.
+		typeof(GameManager).TypeInitializer.Invoke(null, null);
 	}
 
 	public static void Load(string scene) => EngineHost.LoadScene(scene);
@@ -41,6 +57,23 @@ public static class TestHost
 	}
 
 	public static string Shown() => string.Join("\n", Program.Show());
+
+	/// Frames run until done holds, for at most seconds of real time, so a slow machine only takes longer.
+	public static void Until(Func<bool> done, float seconds = 15)
+	{
+		for (var end = DateTime.Now.AddSeconds(seconds); !done() && DateTime.Now < end;) Play("wait 0.05");
+	}
+
+	/// Frames run until `show` lists text; then it must.
+	public static void Shows(string text)
+	{
+		Until(() => Shown().Contains(text));
+		Assert.Contains(text, Shown());
+	}
+
+	/// A body nobody plays, killed by shooter through PlayerDamage.
+	public static void Kill(string shooter) =>
+		new GameObject("Target").AddComponent<PlayerDamage>().TotalDamage(1000, shooter, "Smg", "Body", Vector3.zero);
 
 	public static GlobalManager Global()
 	{
