@@ -157,7 +157,7 @@ public class RoomMultiplayerMenu : Photon.MonoBehaviour {
 		GlobalManager.Instance.SaveData();
 
 		NGUIGameMenu.Instance.GameEndMP(playerWin, totalKills, cashReward, xpReward);
-		VOManager.Instance.PlayBark(playerWin ? VOManager.eBark.WIN_MISSION : VOManager.eBark.LOSE_MISSION);
+		VOManager.Instance.PlayBark(playerWin ? VOManager.eBark.VICTORY_PVP : VOManager.eBark.DEFEAT_PVP);
 
 		roomCamera.SetActive(true);
 	}

@@ -1,11 +1,9 @@
 using UnityEngine;
 
 /// <summary>
-/// Tracks "StandupButton"; Pressed is held state, Down is a press edge cleared the Update after it
-/// is read as true.
+/// Tracks "StandupButton"; Down is a press edge cleared the Update after it is read as true.
 /// </summary>
 public class StandupButton : MonoBehaviour {
-	private bool Pressed;
 	private bool Down;
 	private bool ResetDown;
 	
@@ -31,29 +29,22 @@ public class StandupButton : MonoBehaviour {
 		}
 		
 		if( EasyTouch.GetTouchCount()== 0){
-			this.Pressed = false;
 			this.Down = false;
 		}
 	}
 	
 	void On_ButtonDown (string buttonName){
 		if (buttonName == "StandupButton" ) {
-			this.Pressed = true;
 			this.Down = true;
 		}
 	}
 	
 	void On_ButtonUp (string buttonName){
 		if (buttonName == "StandupButton" ) {
-			this.Pressed = false;
 			this.Down = false;
 		}
 	}
 
-	public bool GetPressed(){
-		return Pressed;
-	}
-	
 	/// <summary>
 	/// Every reader in the same frame sees the same true; Update clears it afterwards.
 	/// </summary>

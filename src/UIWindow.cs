@@ -39,11 +39,6 @@ public class UIWindow : MonoBehaviour
 				panel = GetComponent<UIPanel>();
 			}
 
-			if (panel == null)
-			{
-				panel = gameObject.AddComponent<UIPanel>();
-			}
-
 			return panel;
 		}
 	}

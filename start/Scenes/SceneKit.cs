@@ -40,10 +40,12 @@ public static class SceneKit
 		return t;
 	}
 
-	// A panel, hidden until the menu shows it.
+	// A panel with its UIPanel, hidden until the menu shows it.
 	public static GameObject Panel(string name, out UIWindow w)
 	{
-		w = Go(name).AddComponent<UIWindow>();
+		var g = Go(name);
+		g.AddComponent<UIPanel>();
+		w = g.AddComponent<UIWindow>();
 		w.gameObject.SetActive(false);
 		return w.gameObject;
 	}

@@ -24,7 +24,7 @@ public enum ConnectionState { Disconnected, Connecting, Connected, Disconnecting
 
 public enum CloudRegionCode { eu }
 
-public enum PhotonTargets { All, Others, MasterClient, OthersBuffered }
+public enum PhotonTargets { All }
 
 public class ServerSettings
 {
@@ -35,8 +35,6 @@ public class TypedLobby { }
 
 [AttributeUsage(AttributeTargets.Method)]
 public class PunRPC : Attribute { }
-
-public struct PhotonMessageInfo { }
 
 public class RoomOptions
 {

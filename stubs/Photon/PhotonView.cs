@@ -33,16 +33,13 @@ public class PhotonView : UnityEngine.MonoBehaviour
 			Debug.LogError("Cannot send RPC \"" + methodName + "\" when not in a room.");
 			return;
 		}
-		if (target == PhotonTargets.Others || target == PhotonTargets.OthersBuffered || target == PhotonTargets.MasterClient && !PhotonNetwork.isMasterClient) return;
-		var info = new PhotonMessageInfo();
 		bool found = false;
 		foreach (var mb in GetComponents<UnityEngine.MonoBehaviour>())
 		{
-			var m = FindMethod(mb.GetType(), methodName, x => x.IsDefined(typeof(PunRPC), true)
-				&& (x.GetParameters().Length == parameters.Length || x.GetParameters().Length == parameters.Length + 1 && x.GetParameters().Last().ParameterType == typeof(PhotonMessageInfo)));
+			var m = FindMethod(mb.GetType(), methodName, x => x.IsDefined(typeof(PunRPC), true) && x.GetParameters().Length == parameters.Length);
 			if (m == null) continue;
 			found = true;
-			m.Invoke(mb, BindingFlags.DoNotWrapExceptions, null, m.GetParameters().Length == parameters.Length ? parameters : parameters.Append(info).ToArray(), null);
+			m.Invoke(mb, BindingFlags.DoNotWrapExceptions, null, parameters, null);
 		}
 		if (!found) Debug.LogError("PhotonView with ID " + viewID + " has no method \"" + methodName + "\" marked with the [PunRPC] property! Args: " + parameters.Length);
 	}

@@ -251,14 +251,10 @@ namespace UnityEngine
 		public Rigidbody rigidbody => collider != null ? collider.GetComponent<Rigidbody>() : null;
 	}
 
+	// Nothing is drawn, so nothing reads a matrix's entries: GUI.matrix is only set and restored.
 	public struct Matrix4x4
 	{
-		public float m00, m01, m02, m03, m10, m11, m12, m13, m20, m21, m22, m23, m33;
-		public static Matrix4x4 identity => TRS(Vector3.zero, Quaternion.identity, Vector3.one);
-		public static Matrix4x4 TRS(Vector3 t, Quaternion q, Vector3 s)
-		{
-			Vector3 c0 = q * Vector3.right * s.x, c1 = q * Vector3.up * s.y, c2 = q * Vector3.forward * s.z;
-			return new Matrix4x4 { m00 = c0.x, m10 = c0.y, m20 = c0.z, m01 = c1.x, m11 = c1.y, m21 = c1.z, m02 = c2.x, m12 = c2.y, m22 = c2.z, m03 = t.x, m13 = t.y, m23 = t.z, m33 = 1 };
-		}
+		public static Matrix4x4 identity => default;
+		public static Matrix4x4 TRS(Vector3 t, Quaternion q, Vector3 s) => default;
 	}
 }

@@ -5,7 +5,7 @@ using System.Linq;
 
 namespace UnityEngine
 {
-	public enum ForceMode { Force = 0, Impulse = 1, Acceleration = 5 }
+	public enum ForceMode { Impulse = 1 }
 
 	[Flags]
 	public enum CollisionFlags { None = 0, Sides = 1, Above = 2, Below = 4 }
@@ -55,21 +55,6 @@ namespace UnityEngine
 		}
 	}
 
-	public class CapsuleCollider : Collider
-	{
-		public Vector3 center;
-		public float radius = 0.5f, height = 2;
-		public int direction = 1;
-		public override Bounds bounds
-		{
-			get
-			{
-				float d = 2 * radius, h = Math.Max(height, d);
-				return Box(center, new Vector3(direction == 0 ? h : d, direction == 1 ? h : d, direction == 2 ? h : d));
-			}
-		}
-	}
-
 	public class CharacterController : Collider
 	{
 		public Vector3 center;
@@ -108,22 +93,19 @@ namespace UnityEngine
 	public class Rigidbody : Component
 	{
 		public Vector3 velocity;
-		public float mass = 1;
-		public bool useGravity = true, isKinematic;
+		public bool useGravity = true;
 		HashSet<Collider> touching = new HashSet<Collider>();
 
 		static Rigidbody() { EngineHost.PhysicsStep = Physics.Step; }
 
-		public void AddForce(Vector3 force, ForceMode mode = ForceMode.Force)
+		// An impulse on a body of mass 1: the velocity changes by the force.
+		public void AddForce(Vector3 force, ForceMode mode)
 		{
-			if (mode == ForceMode.Force || mode == ForceMode.Impulse) force /= mass;
-			if (mode == ForceMode.Force || mode == ForceMode.Acceleration) force *= Time.fixedDeltaTime;
 			velocity += force;
 		}
 
 		internal void Step(float dt)
 		{
-			if (isKinematic) return;
 			if (useGravity) velocity += Physics.gravity * dt;
 			Collider own = GetComponent<Collider>();
 			if (own == null)
