@@ -4,7 +4,7 @@ using System.Globalization;
 using System.Linq;
 using UnityEngine;
 
-// The NGUI commands: click a button, set an input, slider or toggle, show the active labels.
+// The NGUI commands: click a button, set an input, slider or toggle, show the active labels, sliders, toggles and textures.
 public static class NGUICommands
 {
 	// The object at PATH ("Root/Child/...", from an active root object), or null.
@@ -55,17 +55,31 @@ public static class NGUICommands
 		else Console.WriteLine("Error: " + rest.Substring(0, i) + " takes no value '" + value + "' (not a UIInput, UISlider, or a UIToggle given on/off)");
 	}
 
+	// The path of t from its scene root, as click and set take it.
+	public static string PathOf(Transform t)
+	{
+		string path = t.name;
+		for (t = t.parent; t != null; t = t.parent) path = t.name + "/" + path;
+		return path;
+	}
+
+	// What an NGUI widget shows: a label's text, a slider's value, a toggle's on/off, a texture's name; null for others.
+	static string Value(MonoBehaviour w) => w switch
+	{
+		UILabel l => l.text ?? "",
+		UISlider s => s.value.ToString("0.##", CultureInfo.InvariantCulture),
+		UIToggle t => t.value ? "on" : "off",
+		UITexture t => t.mainTexture ? t.mainTexture.name : null,
+		_ => null,
+	};
+
 	[Show]
 	static IEnumerable<string> Labels()
 	{
 		var panels = UnityEngine.Object.FindObjectsOfType<UIWindow>();
 		if (panels.Length > 0) yield return "Panels: " + string.Join(", ", panels.Select(w => w.name));
 		foreach (var root in UnityEngine.Object.FindObjectsOfType<Transform>().Where(t => t.parent == null))
-			foreach (var label in root.GetComponentsInChildren<UILabel>().Where(l => l.enabled))
-			{
-				string path = label.name;
-				for (var t = label.transform.parent; t != null; t = t.parent) path = t.name + "/" + path;
-				yield return path + ": " + label.text;
-			}
+			foreach (var w in root.GetComponentsInChildren<MonoBehaviour>().Where(w => w.enabled))
+				if (Value(w) is string value) yield return PathOf(w.transform) + ": " + value;
 	}
 }

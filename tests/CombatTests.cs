@@ -218,7 +218,11 @@ public class CombatTests
 		var waypoint = Object.FindObjectsOfType<GalraTix.AiWaypoint>().Single(w => Vector3.Distance(w.transform.position, agent.destination) < 0.01f);
 		Assert.False(waypoint.GetIsFree());
 		var from = foe.shooter.transform.position;
+		string Seen() => TestHost.Shown().Split('\n').Single(l => l.StartsWith("Soldier " + foe.name + ": "));
+		string seen = Seen();
+		Assert.Equal($"Soldier {foe.name}: position {from} HP {Math.Ceiling(Hp(foe).currentHp)}", seen);
 		TestHost.Play("wait 0.5");
+		Assert.NotEqual(seen, Seen());
 		Assert.True(foe.shooter.GetComponent<GalraTix.Brain>().HasGoal(GalraTix.eGoalType.PATROL));
 		Assert.Equal(waypoint.transform.position, agent.destination);
 		var step = foe.shooter.transform.position - from;

@@ -37,6 +37,14 @@ public class ConnectMenuTests
 	}
 
 	[Fact]
+	public void SecondListedRoomIsJoined()
+	{
+		TestHost.Play("room First Factory DM 1 8", "room Second Ship TDM 2 8", "type Alice", "gui Play online", "wait 1.5", "gui Join Room 2", "wait 1");
+		Assert.Equal("Second", PhotonNetwork.room.name);
+		Assert.Equal("Ship", Application.loadedLevelName);
+	}
+
+	[Fact]
 	public void PlayOfflineContinueLoadsTheChosenMap()
 	{
 		TestHost.Play("gui Play offline", "wait 1.5");

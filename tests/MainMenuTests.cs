@@ -43,16 +43,13 @@ public class MainMenuTests
 		TestHost.Restart();
 		I2.Loc.LocalizationManager.CurrentLanguage = "English";
 		Menu();
-		var menu = Object.FindObjectOfType<NGUIMainMenu>();
-		Assert.Equal(0.3f, menu.optionsVolumeSlider.value, 3);
+		TestHost.Play("click UpBar/SettingsButton", "wait 0.7");
+		string shown = TestHost.Shown();
+		foreach (var option in new[] { "VolumeSlider: 0.3", "LowQuality: on", "HighQuality: off", "InvertYAxisToggle: on", "JoystickLeft: on", "ChatToggle: off" })
+			Assert.Contains("OptionsPanel/" + option + "\n", shown);
 		Assert.Equal(0.3f, AudioListener.volume, 3);
-		Assert.True(menu.optionsLowQualityButton.value);
-		Assert.False(menu.optionsHighQualityButton.value);
-		Assert.True(menu.invertYAxisToggle.value);
-		Assert.True(menu.joystickLeftToggle.value);
-		Assert.False(menu.optionsChatToggle.value);
 		Assert.Equal("Russian", I2.Loc.LocalizationManager.CurrentLanguage);
-		Assert.Contains("UpBar/NameLabel: Johnny", TestHost.Shown());
+		Assert.Contains("UpBar/NameLabel: Johnny", shown);
 	}
 
 	[Fact]
@@ -70,7 +67,9 @@ public class MainMenuTests
 	public void WeaponIsBoughtUpgradedEquippedAndUnequipped()
 	{
 		Menu();
-		TestHost.Play("click MainPanel/WeaponsButton", "wait 0.7", "click WeaponsPanel/Grenade", "click WeaponsPanel/UpgradeButton");
+		TestHost.Play("click MainPanel/WeaponsButton", "wait 0.7", "click WeaponsPanel/Grenade");
+		Assert.Contains("WeaponsPanel/damageSlider: 1\nWeaponsPanel/upgradeDamageSlider: 1\nWeaponsPanel/fireRateSlider: 0.05\n", TestHost.Shown());
+		TestHost.Play("click WeaponsPanel/UpgradeButton");
 		Assert.Contains("PopupBox/Message: You need more money for that.", TestHost.Shown());
 		TestHost.Play("click PopupBox/ConfirmMsgButton");
 
@@ -102,16 +101,18 @@ public class MainMenuTests
 	{
 		ZPlayerPrefs.SetInt("Cash", 1500);
 		Menu();
-		Assert.True(Open("MenuMarine/body_01"));
-		Assert.False(Open("MenuMarine/body_02"));
+		string shown = TestHost.Shown();
+		Assert.Contains("UpBar/Avatar: Mask3\n", shown);
+		Assert.Contains("MenuMarine: ammo_01, body_01, hand_01, head_05, pants_01, shoes_01", shown);
 		TestHost.Play("click MainPanel/ArmorButton", "wait 0.7", "click ArmorPanel/Mask2", "click ArmorPanel/BuyButton", "click ArmorPanel/EquipButton");
 		var mask = Profile.GetProfileArmorByName("Mask2");
 		Assert.Equal(1, mask.upgrade);
 		Assert.Equal(1, mask.equipped);
 		Assert.Equal(0, Profile.GetProfileArmorByName("Mask3").equipped);
 		Assert.Equal(500, Profile.Cash);
-		Assert.True(Open("MenuMarine/" + GlobalDefines.g_ArmorMasks[1]));
-		Assert.False(Open("MenuMarine/" + GlobalDefines.g_ArmorMasks[2]));
+		shown = TestHost.Shown();
+		Assert.Contains("UpBar/Avatar: Mask2\n", shown);
+		Assert.Contains("MenuMarine: ammo_01, body_01, hand_01, head_03, pants_01, shoes_01", shown);
 		TestHost.Play("click ArmorPanel/Armor2", "click ArmorPanel/BuyButton");
 		Assert.Contains("PopupBox/Message: You need more money for that.", TestHost.Shown());
 	}
@@ -121,7 +122,9 @@ public class MainMenuTests
 	{
 		Menu();
 		int day = System.DateTime.Now.DayOfYear;
+		Assert.Contains("UpBar/ExpSlider: 0\n", TestHost.Shown());
 		TestHost.Play("click MainPanel/GiftBox", "wait 0.7", "click GiftPanel/CollectButton", "wait 0.7");
+		Assert.Matches("UpBar/ExpSlider: 0\\.[0-9]+\n", TestHost.Shown());
 		Assert.Equal(300 + day % 3 * 100, Profile.Cash);
 		Assert.Equal(200 + day % 3 * 50, Profile.Xp);
 		Assert.Equal(day, ZPlayerPrefs.GetInt("DailyGiftDayOfYear"));

@@ -269,12 +269,12 @@ public class OfflineMatchTests
 	[Fact]
 	public void GTogglesTheFlashlight()
 	{
-		var light = Join().GetComponentInChildren<Flashlight>().flashLight;
-		Assert.False(light.enabled);
+		string light = "Light: " + Join().name + "/LookObject\n";
+		Assert.DoesNotContain(light, TestHost.Shown());
 		TestHost.Play("key G");
-		Assert.True(light.enabled);
+		Assert.Contains(light, TestHost.Shown());
 		TestHost.Play("key G");
-		Assert.False(light.enabled);
+		Assert.DoesNotContain(light, TestHost.Shown());
 	}
 
 	[Fact]

@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -30,6 +31,8 @@ public static class TestHost
 	{
 		EngineHost.Reset();
 		PhotonCloud.Reset();
+		// ConnectMenu's once-a-session flag: a new program logs in afresh.
+		typeof(ConnectMenu).GetField("firstInit", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, true);
 	}
 
 	public static void Load(string scene) => EngineHost.LoadScene(scene);

@@ -193,4 +193,13 @@ public static class MainMenuScene
 		foreach (var b in new[] { "CancelButton", "ConfirmButton", "ConfirmMsgButton" })
 			Button(g, b, "OnPopupBoxClick");
 	}
+
+	// For show: the menu marine's active parts, which follow the equipped armour.
+	[Show]
+	static IEnumerable<string> Marine()
+	{
+		var menu = Object.FindObjectOfType<NGUIMainMenu>();
+		if (menu && menu.menuMarine.activeInHierarchy)
+			yield return "MenuMarine: " + string.Join(", ", menu.menuMarine.GetComponentsInChildren<Transform>().Skip(1).Select(t => t.name));
+	}
 }

@@ -298,4 +298,11 @@ public static class MapScene
 		tower.AddComponent<MeshRenderer>();
 		tower.AddComponent<GalraTix.FadeLod>();
 	}
+
+	// For show: each lit light's object (the flashlight) and each living soldier.
+	[Show]
+	static IEnumerable<string> Match() =>
+		Object.FindObjectsOfType<Light>().Where(l => l.enabled).Select(l => "Light: " + NGUICommands.PathOf(l.transform))
+			.Concat(Object.FindObjectsOfType<PlayerDamage>().Where(d => !d.IsDead())
+				.Select(d => "Soldier " + d.name + ": position " + d.transform.position + " HP " + (int)System.Math.Ceiling(d.currentHp)));
 }

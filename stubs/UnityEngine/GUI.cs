@@ -54,10 +54,12 @@ namespace UnityEngine
 
 		/// <summary>What the last whole pass drew, one line per item; null before the first pass.</summary>
 		public static List<string> drawn;
-		/// <summary>Set by the player: the button with this text is pressed in the next pass; the next text field returns typed.</summary>
+		/// <summary>Set by the player: the button with this text (the chosenNumber-th of them, from 1) is pressed in the next pass; the next text field returns typed.</summary>
 		public static string chosenButton, typed;
+		public static int chosenNumber = 1;
 		static List<string> pass = new List<string>();
 		static string pressing;
+		static int pressingNumber;
 
 #pragma warning disable CA2255
 		[System.Runtime.CompilerServices.ModuleInitializer]
@@ -68,7 +70,9 @@ namespace UnityEngine
 		{
 			pass = new List<string>();
 			pressing = chosenButton;
+			pressingNumber = chosenNumber;
 			chosenButton = null;
+			chosenNumber = 1;
 			color = Color.white;
 			enabled = true;
 			matrix = Matrix4x4.identity;
@@ -86,9 +90,9 @@ namespace UnityEngine
 		{
 			if (string.IsNullOrEmpty(text)) return false;
 			pass.Add("button: " + text + (enabled ? "" : " (disabled)"));
-			if (!enabled || text != pressing) return false;
+			if (text != pressing || --pressingNumber > 0) return false;
 			pressing = null;
-			return true;
+			return enabled;
 		}
 
 		internal static string Field(string text, int maxLength)
