@@ -37,6 +37,15 @@ public class ConnectMenuTests
 		Assert.Equal("Snow", Application.loadedLevelName);
 	}
 
+	[Fact]
+	public void SecondListedRoomIsJoined()
+	{
+		TestHost.Play("room First Factory DM 1 8", "room Second Ship TDM 2 8", "type Alice", "gui Play online", "wait 1.5", "gui Join Room 2");
+		TestHost.Until(() => Application.loadedLevelName == "Ship");
+		Assert.Equal("Second", PhotonNetwork.room.name);
+		Assert.Equal("Ship", Application.loadedLevelName);
+	}
+
 	// From this menu the map makes its own VOManager: my kill and the round end run through it.
 	[Fact]
 	public void PlayOfflineContinueLoadsTheChosenMapWhereTheTableListsAllAndTheRoundEndPaysOnce()

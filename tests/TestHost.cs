@@ -23,6 +23,12 @@ public sealed class NoExceptionLoggedAttribute : BeforeAfterTestAttribute
 /// Starts each test on a fresh engine and an empty prefs file, with the start's scenes and commands.
 public static class TestHost
 {
+	// Statics as a new program has them: GameManager's match settings (mode, players, mission) and
+	// ConnectMenu's once-a-session login.
+	static readonly (FieldInfo, object)[] startStatics = new[] { typeof(GameManager), typeof(ConnectMenu) }
+		.SelectMany(t => t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic))
+		.Where(f => !f.IsLiteral && !f.IsInitOnly).Select(f => (f, f.GetValue(null))).ToArray();
+
 	static TestHost()
 	{
 		Environment.SetEnvironmentVariable("PLAYERPREFS_FILE", Path.Combine(Path.GetTempPath(), "game-tests-" + Environment.ProcessId + ".prefs"));
@@ -44,8 +50,7 @@ public static class TestHost
 	{
 		EngineHost.Reset();
 		PhotonCloud.Reset();
-		// GameManager's static match settings (mode, players, mission) back to their start values.
-		typeof(GameManager).TypeInitializer.Invoke(null, null);
+		foreach (var (field, value) in startStatics) field.SetValue(null, value);
 	}
 
 	public static void Load(string scene) => EngineHost.LoadScene(scene);
@@ -68,7 +73,8 @@ public static class TestHost
 	public static void Shows(string text)
 	{
 		Until(() => Shown().Contains(text));
-		Assert.Contains(text, Shown());
+		string shown = Shown();
+		Assert.True(shown.Contains(text), "Not shown: " + text + "\n" + shown);
 	}
 
 	/// A body nobody plays, killed by shooter through PlayerDamage.
