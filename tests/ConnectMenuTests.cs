@@ -14,9 +14,9 @@ public class ConnectMenuTests
 	[Fact]
 	public void OnlineProfileScreenLeaderboardAndLogOut()
 	{
-		TestHost.Play("type Bob the very long name indeed", "gui Play online", "wait 1.5");
+		TestHost.Play("type Bob the very long name indeed", "gui Play online");
+		TestHost.Shows("label: Welcome, Bob the very lon\n");
 		string shown = TestHost.Shown();
-		Assert.Contains("label: Welcome, Bob the very lon\n", shown);
 		Assert.Contains("label: your score: 0", shown);
 		TestHost.Play("gui Leaderboard");
 		Assert.Contains("label: 1. Bob the very lon", TestHost.Shown());
@@ -29,8 +29,10 @@ public class ConnectMenuTests
 	[Fact]
 	public void CreatedRoomLoadsItsMap()
 	{
-		TestHost.Play("type Alice", "gui Play online", "wait 1.5", "gui Create room", "type Arena", "wait 0.1",
-			"gui 4", "gui Deathmatch", "gui Snow", "gui Continue", "wait 1");
+		TestHost.Play("type Alice", "gui Play online");
+		TestHost.Shows("button: Create room");
+		TestHost.Play("gui Create room", "type Arena", "wait 0.1", "gui 4", "gui Deathmatch", "gui Snow", "gui Continue");
+		TestHost.Until(() => Application.loadedLevelName == "Snow");
 		Assert.Equal("Arena", PhotonNetwork.room.name);
 		Assert.Equal(4, PhotonNetwork.room.maxPlayers);
 		Assert.Equal("DM", PhotonNetwork.room.customProperties["GameMode"]);
@@ -40,7 +42,9 @@ public class ConnectMenuTests
 	[Fact]
 	public void SecondListedRoomIsJoined()
 	{
-		TestHost.Play("room First Factory DM 1 8", "room Second Ship TDM 2 8", "type Alice", "gui Play online", "wait 1.5", "gui Join Room 2");
+		TestHost.Play("room First Factory DM 1 8", "room Second Ship TDM 2 8", "type Alice", "gui Play online");
+		TestHost.Shows("button: Join Room");
+		TestHost.Play("gui Join Room 2");
 		TestHost.Until(() => Application.loadedLevelName == "Ship");
 		Assert.Equal("Second", PhotonNetwork.room.name);
 		Assert.Equal("Ship", Application.loadedLevelName);
@@ -66,7 +70,7 @@ public class ConnectMenuTests
 		Assert.All(gm.players.Skip(1), p => Assert.Matches("PausedPanel/PlayersTable/Row1?[0-9]/Name: " + p.name + "\n", shown));
 
 		TestHost.Play("click PausedPanel/Join");
-		TestHost.Shows("Panels: HUD");
+		TestHost.Opened("HUD");
 		var foe = gm.players.First(p => p.shooter && p.teamName != gm.myPlayer.teamName);
 		foe.shooter.GetComponent<PlayerDamage>().TotalDamage(1000, gm.myPlayer.name, "Smg", "Body", Vector3.zero);
 		Assert.Equal(1, gm.myPlayer.kills);

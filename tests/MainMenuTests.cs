@@ -9,7 +9,7 @@ public class MainMenuTests
 	static void Menu()
 	{
 		TestHost.Load("MainMenuNGUI");
-		TestHost.Play("wait 1.6");
+		TestHost.Opened("UpBar, MainPanel");
 	}
 
 	static PlayerProfile Profile => GlobalManager.Instance.profile;
@@ -23,9 +23,8 @@ public class MainMenuTests
 		TestHost.Play("wait 0.3");
 		Assert.True(Open("LoadingPanel"));
 		Assert.False(Open("MainPanel"));
-		TestHost.Play("wait 1.3");
+		TestHost.Opened("UpBar, MainPanel");
 		string shown = TestHost.Shown();
-		Assert.Contains("Panels: UpBar, MainPanel", shown);
 		Assert.Contains("UpBar/LevelLabel: Lvl. 1", shown);
 		Assert.Matches("UpBar/NameLabel: Shooter[0-9]{4}", shown);
 		Assert.Contains("UpBar/CashLabel: 0", shown);

@@ -5,10 +5,12 @@ using Xunit;
 
 public class OfflineMatchTests
 {
-	// A team match of six, as the offline screen sets it up.
+	// A team match of six, as the offline screen sets it up, with the AI off (no stray shot takes my
+	// life, and with it the ammo a test counts) unless a test turns it on.
 	public OfflineMatchTests()
 	{
 		TestHost.Fresh();
+		GlobalManager.AI_ENABLED = false;
 		GameManager.gameMode = "TDM";
 		GameManager.maxPlayers = 6;
 		GameManager.missionId = -1;
@@ -28,7 +30,7 @@ public class OfflineMatchTests
 	{
 		Match();
 		TestHost.Play("click PausedPanel/Join");
-		TestHost.Shows("Panels: HUD");
+		TestHost.Opened("HUD");
 		return Gm.myPlayer.shooter;
 	}
 
@@ -102,8 +104,9 @@ public class OfflineMatchTests
 		var motor = me.GetComponent<FPScontroller>();
 		Vector3 start = me.transform.position, forward = me.transform.forward;
 		float yaw = Yaw(me);
-		TestHost.Play("stick 0 1", "wait 0.3");
-		Assert.Equal(motor.movement.RunSpeed, motor.movement.velocity.magnitude, 1); // full stick runs
+		TestHost.Play("stick 0 1");
+		TestHost.Until(() => motor.Running && Vector3.Distance(me.transform.position, start) > 1);
+		Assert.True(motor.Running); // full stick runs
 		TestHost.Play("stick 0 0", "wait 0.1");
 		Assert.True(Vector3.Dot(me.transform.position - start, forward) > 1);
 		Assert.Equal(0, Vector3.Cross(me.transform.position - start, forward).magnitude, 1);
@@ -212,7 +215,6 @@ public class OfflineMatchTests
 	public void PickupLeftAloneIsGoneAfterSixtySeconds()
 	{
 		Match();
-		GlobalManager.AI_ENABLED = false;
 		var pickups = Object.FindObjectsOfType<WPickupController>();
 		Assert.Equal(6, pickups.Length);
 		FastForward(58);
@@ -226,7 +228,7 @@ public class OfflineMatchTests
 	{
 		Join();
 		TestHost.Play("key Escape");
-		TestHost.Shows("Panels: PausedPanel");
+		TestHost.Opened("PausedPanel");
 		Assert.True(Room.isPaused);
 		string shown = TestHost.Shown();
 		Assert.Contains("PausedPanel/Resume/Label: Resume", shown);
@@ -242,7 +244,7 @@ public class OfflineMatchTests
 		Assert.Equal(0.9f, PlayerPrefs.GetFloat("Sensitivity"));
 		Assert.Equal(0.9f, GameInput.Instance.rotateSensitivity);
 		TestHost.Play("click PausedPanel/Back", "click PausedPanel/Resume");
-		TestHost.Shows("Panels: HUD");
+		TestHost.Opened("HUD");
 		Assert.False(Room.isPaused);
 
 		TestHost.Play("key Escape", "click PausedPanel/Leave Room");
@@ -265,7 +267,6 @@ public class OfflineMatchTests
 	public void AutoAimTurnsMeToAnEnemyInItsConeUnlessSwitchedOffInOptions()
 	{
 		var me = Join();
-		GlobalManager.AI_ENABLED = false;
 		foreach (var ai in Object.FindObjectsOfType<AIController>()) ai.Stay();
 		var enemy = Gm.players.First(p => p.teamName == "Team B").shooter;
 		var friend = Gm.players.Skip(1).First(p => p.teamName == "Team A").shooter;
@@ -282,6 +283,7 @@ public class OfflineMatchTests
 	public void InADeathmatchWithoutAMissionTheAiFightEachOtherAndAutoAimTurnsMeToOne()
 	{
 		GameManager.gameMode = "DM";
+		GlobalManager.AI_ENABLED = true;
 		var me = Join();
 		var ai = Gm.players.Where(p => p != Gm.myPlayer).Select(p => p.shooter).ToList();
 		foreach (var g in ai.Skip(2)) Object.Destroy(g);

@@ -22,15 +22,19 @@ public class OnlineMatchTests
 	public void DeathmatchRoomCountsKillsEndsAtTheTargetAndLeavesToTheMenu()
 	{
 		TestHost.Load("MainMenuNGUI");
-		TestHost.Play("wait 3", "click MainPanel/PlayOnlineButton", "wait 1.5", "click OnlinePanel/CreateButton", "wait 1",
-			"click CreatePanel/StartButton", "wait 2.5");
+		TestHost.Opened("UpBar, MainPanel");
+		TestHost.Play("click MainPanel/PlayOnlineButton");
+		TestHost.Opened("UpBar, OnlinePanel");
+		TestHost.Play("click OnlinePanel/CreateButton", "wait 1", "click CreatePanel/StartButton");
+		TestHost.Shows("PausedPanel/Join/Label: Join");
 		string shown = TestHost.Shown(), room = PhotonNetwork.room.name, me = PhotonNetwork.playerName;
 		Assert.Contains("Scene: Factory", shown);
 		Assert.Contains("PausedPanel/RoomLabel: " + room + "\nVictory at 25 kills", shown);
 		Assert.Contains("PausedPanel/Join/Label: Join", shown);
 
-		TestHost.Play("click PausedPanel/Join", "wait 0.5");
+		TestHost.Play("click PausedPanel/Join");
 		var rm = Object.FindObjectOfType<RoomMultiplayerMenu>();
+		TestHost.Until(() => rm.joinedBattle && !rm.isPaused);
 		Assert.True(rm.joinedBattle);
 		Assert.False(rm.isPaused);
 		Assert.Equal("Team A", PhotonNetwork.player.customProperties["TeamName"]);
@@ -38,24 +42,26 @@ public class OnlineMatchTests
 
 		Kill();
 		Assert.Equal(1, PhotonNetwork.player.customProperties["Kills"]);
-		TestHost.Play("key Escape", "wait 0.5");
+		TestHost.Play("key Escape");
+		TestHost.Opened("PausedPanel");
 		Assert.True(rm.isPaused);
 		shown = TestHost.Shown();
 		Assert.Contains("PausedPanel/PlayersTable/Row0/Name: " + me, shown);
 		Assert.Contains("PausedPanel/PlayersTable/Row0/Kills: 1", shown);
 		Assert.Contains("PausedPanel/PlayersTable/Row0/Deaths: 0", shown);
 
-		TestHost.Play("click PausedPanel/Resume", "wait 0.5");
+		TestHost.Play("click PausedPanel/Resume");
+		TestHost.Until(() => !rm.isPaused);
 		Assert.False(rm.isPaused);
 		int cash = GlobalManager.Instance.profile.Cash;
 		for (int i = 1; i < rm.GetWinNeededKills(); i++) Kill();
-		TestHost.Play("wait 1");
+		TestHost.Shows("EndPanelMPWin/Label: Kills: 25\nReward: 125 $\n+250 XP");
 		Assert.True(rm.roundEnded);
-		Assert.Contains("EndPanelMPWin/Label: Kills: 25\nReward: 125 $\n+250 XP", TestHost.Shown());
 		Assert.Equal(cash + 125, GlobalManager.Instance.profile.Cash);
 
-		TestHost.Play("click EndPanelMPWin/LeaveButton", "wait 1.5");
-		Assert.Contains("Scene: MainMenuNGUI", TestHost.Shown());
+		TestHost.Play("click EndPanelMPWin/LeaveButton");
+		TestHost.Shows("Scene: MainMenuNGUI");
+		TestHost.Until(() => PhotonNetwork.insideLobby);
 		Assert.Null(PhotonNetwork.room);
 		Assert.True(PhotonNetwork.insideLobby);
 		Assert.DoesNotContain(PhotonNetwork.GetRoomList(), r => r.name == room);

@@ -9,17 +9,18 @@ public class OnlineMenuTests
 	static void OnlinePanel()
 	{
 		TestHost.Load("MainMenuNGUI");
-		TestHost.Play("wait 1.6", "click MainPanel/PlayOnlineButton", "wait 0.4");
-		Assert.Contains("SearchMatchPanel/ConnectingLabel: Connecting...", TestHost.Shown());
-		TestHost.Play("wait 1.2");
-		Assert.Contains("Panels: UpBar, OnlinePanel", TestHost.Shown());
+		TestHost.Opened("UpBar, MainPanel");
+		TestHost.Play("click MainPanel/PlayOnlineButton");
+		TestHost.Shows("SearchMatchPanel/ConnectingLabel: Connecting...");
+		TestHost.Opened("UpBar, OnlinePanel");
 	}
 
 	[Fact]
 	public void ListedRoomIsJoinedAndItsMapLoaded()
 	{
 		OnlinePanel();
-		TestHost.Play("room Bobs Snow TDM 3 8", "room Full Ship DM 4 4", "wait 3.2");
+		TestHost.Play("room Bobs Snow TDM 3 8", "room Full Ship DM 4 4");
+		TestHost.Shows("OnlinePanel/1/Players: 4 / 4");
 		string shown = TestHost.Shown();
 		Assert.Contains("OnlinePanel/0/Room Name: Bobs", shown);
 		Assert.Contains("OnlinePanel/0/Map: Barricade", shown);
@@ -28,7 +29,8 @@ public class OnlineMenuTests
 		Assert.Contains("OnlinePanel/1/Players: 4 / 4", shown);
 		Assert.True(GameObject.Find("OnlinePanel/0/JoinButton"));
 		Assert.False(GameObject.Find("OnlinePanel/1/JoinButton"));
-		TestHost.Play("click OnlinePanel/0/JoinButton", "wait 1");
+		TestHost.Play("click OnlinePanel/0/JoinButton");
+		TestHost.Until(() => Application.loadedLevelName == "Snow");
 		Assert.Equal("Bobs", PhotonNetwork.room.name);
 		Assert.Equal(4, PhotonNetwork.room.playerCount);
 		Assert.Equal("Snow", Application.loadedLevelName);
@@ -38,7 +40,8 @@ public class OnlineMenuTests
 	public void CreatedRoomTakesTheChosenModeAndMap()
 	{
 		OnlinePanel();
-		TestHost.Play("click OnlinePanel/CreateButton", "wait 0.7", "click CreatePanel/TeamDeathMatch", "click CreatePanel/Maze", "click CreatePanel/StartButton", "wait 1");
+		TestHost.Play("click OnlinePanel/CreateButton", "wait 0.7", "click CreatePanel/TeamDeathMatch", "click CreatePanel/Maze", "click CreatePanel/StartButton");
+		TestHost.Until(() => Application.loadedLevelName == "Maze");
 		Assert.Equal("TDM", PhotonNetwork.room.customProperties["GameMode"]);
 		Assert.Equal("Maze", PhotonNetwork.room.customProperties["MapName"]);
 		Assert.Equal("Maze", Application.loadedLevelName);
@@ -48,7 +51,8 @@ public class OnlineMenuTests
 	public void QuickPlayWithNoRoomCreatesOne()
 	{
 		OnlinePanel();
-		TestHost.Play("click OnlinePanel/QuickPlayButton", "wait 3");
+		TestHost.Play("click OnlinePanel/QuickPlayButton");
+		TestHost.Until(() => Application.loadedLevelName != "MainMenuNGUI");
 		Assert.NotNull(PhotonNetwork.room);
 		Assert.Equal(PhotonNetwork.room.customProperties["MapName"], Application.loadedLevelName);
 	}

@@ -69,6 +69,14 @@ public static class TestHost
 		for (var end = DateTime.Now.AddSeconds(seconds); !done() && DateTime.Now < end;) Play("wait 0.05");
 	}
 
+	/// Frames run until `show` lists the panels, then for their fade in, a quarter of a second of real time (a menu
+	/// takes no click until it ends).
+	public static void Opened(string panels)
+	{
+		Shows("Panels: " + panels);
+		Play("wait 0.3");
+	}
+
 	/// Frames run until `show` lists text; then it must.
 	public static void Shows(string text)
 	{
