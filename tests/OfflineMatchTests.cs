@@ -251,15 +251,12 @@ public class OfflineMatchTests
 		TestHost.Shows("Scene: MainMenuNGUI");
 	}
 
-	// Holds the soldier 5 m away, 3 degrees right of my aim, for a few frames; gives how far I turned.
+	// Puts the soldier 5 m away, 3 degrees right of my aim, for 0.6 s of game time; gives how far I turned.
 	static float Turned(GameObject me, GameObject soldier)
 	{
 		float yaw = Yaw(me);
-		for (int i = 0; i < 20; i++)
-		{
-			Place(soldier, me, 5, 3);
-			TestHost.Play("wait 0.03");
-		}
+		Place(soldier, me, 5, 3);
+		for (float end = Time.time + 0.6f; Time.time < end;) TestHost.Play("wait 0.03");
 		return Quaternion.Angle(Quaternion.Euler(0, yaw, 0), me.transform.rotation);
 	}
 
