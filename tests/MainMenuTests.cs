@@ -34,15 +34,17 @@ public class MainMenuTests
 	public void OptionsComeBackAfterRestart()
 	{
 		Menu();
-		TestHost.Play("click UpBar/SettingsButton", "wait 0.7",
-			"set OptionsPanel/VolumeSlider 0.3", "click OptionsPanel/LowQuality", "set OptionsPanel/InvertYAxisToggle on",
+		TestHost.Play("click UpBar/SettingsButton");
+		TestHost.Opened("UpBar, OptionsPanel");
+		TestHost.Play("set OptionsPanel/VolumeSlider 0.3", "click OptionsPanel/LowQuality", "set OptionsPanel/InvertYAxisToggle on",
 			"click OptionsPanel/JoystickLeft", "set OptionsPanel/ChatToggle off", "click OptionsPanel/RussianButton",
 			"set OptionsPanel/PlayerNameInput Johnny");
 		Assert.Equal("Назад", I2.Loc.ScriptLocalization.Get("Back"));
 		TestHost.Restart();
 		I2.Loc.LocalizationManager.CurrentLanguage = "English";
 		Menu();
-		TestHost.Play("click UpBar/SettingsButton", "wait 0.7");
+		TestHost.Play("click UpBar/SettingsButton");
+		TestHost.Opened("UpBar, OptionsPanel");
 		string shown = TestHost.Shown();
 		foreach (var option in new[] { "VolumeSlider: 0.3", "LowQuality: on", "HighQuality: off", "InvertYAxisToggle: on", "JoystickLeft: on", "ChatToggle: off" })
 			Assert.Contains("OptionsPanel/" + option + "\n", shown);
@@ -55,10 +57,12 @@ public class MainMenuTests
 	public void NameUnderTwoCharactersIsRefused()
 	{
 		Menu();
-		TestHost.Play("click UpBar/NameLabel", "wait 0.7", "set ChangeUsernamePanel/NameInput X", "click ChangeUsernamePanel/ChangeButton", "wait 0.7");
+		TestHost.Play("click UpBar/NameLabel");
+		TestHost.Opened("UpBar, ChangeUsernamePanel");
+		TestHost.Play("set ChangeUsernamePanel/NameInput X", "click ChangeUsernamePanel/ChangeButton", "wait 0.7");
 		Assert.DoesNotContain("NameLabel: X", TestHost.Shown());
-		TestHost.Play("set ChangeUsernamePanel/NameInput Bobby", "click ChangeUsernamePanel/ChangeButton", "wait 0.7");
-		Assert.Contains("UpBar/NameLabel: Bobby", TestHost.Shown());
+		TestHost.Play("set ChangeUsernamePanel/NameInput Bobby", "click ChangeUsernamePanel/ChangeButton");
+		TestHost.Shows("UpBar/NameLabel: Bobby");
 		Assert.Equal("Bobby", PlayerPrefs.GetString("Username"));
 	}
 
@@ -66,7 +70,9 @@ public class MainMenuTests
 	public void WeaponIsBoughtUpgradedEquippedAndUnequipped()
 	{
 		Menu();
-		TestHost.Play("click MainPanel/WeaponsButton", "wait 0.7", "click WeaponsPanel/Grenade");
+		TestHost.Play("click MainPanel/WeaponsButton");
+		TestHost.Opened("UpBar, WeaponsPanel");
+		TestHost.Play("click WeaponsPanel/Grenade");
 		Assert.Contains("WeaponsPanel/damageSlider: 1\nWeaponsPanel/upgradeDamageSlider: 1\nWeaponsPanel/fireRateSlider: 0.05\n", TestHost.Shown());
 		TestHost.Play("click WeaponsPanel/UpgradeButton");
 		Assert.Contains("PopupBox/Message: You need more money for that.", TestHost.Shown());
@@ -75,14 +81,19 @@ public class MainMenuTests
 		ZPlayerPrefs.SetInt("Cash", 12000);
 		TestHost.Restart();
 		Menu();
-		TestHost.Play("click MainPanel/WeaponsButton", "wait 0.7", "click WeaponsPanel/Grenade", "click WeaponsPanel/UpgradeButton");
+		TestHost.Play("click MainPanel/WeaponsButton");
+		TestHost.Opened("UpBar, WeaponsPanel");
+		TestHost.Play("click WeaponsPanel/Grenade", "click WeaponsPanel/UpgradeButton");
 		var grenade = Profile.GetProfileWeaponByName("Grenade");
 		Assert.Equal(1, grenade.upgrade);
 		Assert.Equal(2000, Profile.Cash);
 		TestHost.Play("click WeaponsPanel/Smg", "click WeaponsPanel/UpgradeButton");
 		Assert.Equal(2, Profile.GetProfileWeaponByName("Smg").upgrade);
 		Assert.Contains("UpBar/CashLabel: 1000", TestHost.Shown());
-		TestHost.Play("click WeaponsPanel/Grenade", "click WeaponsPanel/EquipButton", "wait 0.7", "click WeaponEquipPanel/SlotOneButton", "wait 0.7");
+		TestHost.Play("click WeaponsPanel/Grenade", "click WeaponsPanel/EquipButton");
+		TestHost.Opened("UpBar, WeaponEquipPanel");
+		TestHost.Play("click WeaponEquipPanel/SlotOneButton");
+		TestHost.Until(() => grenade.equipped == 1);
 		Assert.Equal(1, grenade.equipped);
 		Assert.Equal(0, Profile.GetProfileWeaponByName("Smg").equipped);
 
@@ -90,7 +101,9 @@ public class MainMenuTests
 		Menu();
 		Assert.Equal(1, Profile.GetProfileWeaponByName("Grenade").equipped);
 		Assert.Equal(2, Profile.GetProfileWeaponByName("Smg").upgrade);
-		TestHost.Play("click MainPanel/WeaponsButton", "wait 0.7", "click WeaponsPanel/Grenade", "click WeaponsPanel/UnequipButton");
+		TestHost.Play("click MainPanel/WeaponsButton");
+		TestHost.Opened("UpBar, WeaponsPanel");
+		TestHost.Play("click WeaponsPanel/Grenade", "click WeaponsPanel/UnequipButton");
 		Assert.Equal(0, Profile.GetProfileWeaponByName("Grenade").equipped);
 		Assert.Equal(1000, Profile.Cash);
 	}
@@ -103,7 +116,9 @@ public class MainMenuTests
 		string shown = TestHost.Shown();
 		Assert.Contains("UpBar/Avatar: Mask3\n", shown);
 		Assert.Contains("MenuMarine: ammo_01, body_01, hand_01, head_05, pants_01, shoes_01", shown);
-		TestHost.Play("click MainPanel/ArmorButton", "wait 0.7", "click ArmorPanel/Mask2", "click ArmorPanel/BuyButton", "click ArmorPanel/EquipButton");
+		TestHost.Play("click MainPanel/ArmorButton");
+		TestHost.Opened("UpBar, ArmorPanel");
+		TestHost.Play("click ArmorPanel/Mask2", "click ArmorPanel/BuyButton", "click ArmorPanel/EquipButton");
 		var mask = Profile.GetProfileArmorByName("Mask2");
 		Assert.Equal(1, mask.upgrade);
 		Assert.Equal(1, mask.equipped);
@@ -122,7 +137,10 @@ public class MainMenuTests
 		Menu();
 		int day = System.DateTime.Now.DayOfYear;
 		Assert.Contains("UpBar/ExpSlider: 0\n", TestHost.Shown());
-		TestHost.Play("click MainPanel/GiftBox", "wait 0.7", "click GiftPanel/CollectButton", "wait 0.7");
+		TestHost.Play("click MainPanel/GiftBox");
+		TestHost.Opened("UpBar, GiftPanel");
+		TestHost.Play("click GiftPanel/CollectButton");
+		TestHost.Until(() => !TestHost.Shown().Contains("UpBar/ExpSlider: 0\n"));
 		Assert.Matches("UpBar/ExpSlider: 0\\.[0-9]+\n", TestHost.Shown());
 		Assert.Equal(300 + day % 3 * 100, Profile.Cash);
 		Assert.Equal(200 + day % 3 * 50, Profile.Xp);
@@ -135,7 +153,8 @@ public class MainMenuTests
 	public void MissionsAreListedAndPlayIsLockedInTheDemo()
 	{
 		Menu();
-		TestHost.Play("click MainPanel/PlayCampaignButton", "wait 0.7");
+		TestHost.Play("click MainPanel/PlayCampaignButton");
+		TestHost.Opened("UpBar, MissionsPanel");
 		string shown = TestHost.Shown();
 		foreach (var m in new[] { "MissionOne", "MissionTwo", "MissionThree" })
 		{
@@ -154,7 +173,10 @@ public class MainMenuTests
 	public void EscapeGoesBackThenAsksToQuit()
 	{
 		Menu();
-		TestHost.Play("click MainPanel/ProfileButton", "wait 0.7", "key Escape", "wait 0.7");
+		TestHost.Play("click MainPanel/ProfileButton");
+		TestHost.Opened("UpBar, ProfilePanel");
+		TestHost.Play("key Escape");
+		TestHost.Opened("UpBar, MainPanel");
 		Assert.True(Open("MainPanel"));
 		TestHost.Play("key Escape");
 		Assert.Contains("PopupBox/Message: Are you sure you want to quit ?", TestHost.Shown());
@@ -176,7 +198,12 @@ public class MainMenuTests
 		TestHost.Play("click MainPanel/ChatButton");
 		Assert.False(Open("Chat"));
 
-		TestHost.Play("click MainPanel/PlayOnlineButton", "wait 1.5", "key Escape", "wait 1", "click MainPanel/PlayOnlineButton", "wait 1");
+		TestHost.Play("click MainPanel/PlayOnlineButton");
+		TestHost.Opened("UpBar, OnlinePanel");
+		TestHost.Play("key Escape");
+		TestHost.Opened("UpBar, MainPanel");
+		TestHost.Play("click MainPanel/PlayOnlineButton");
+		TestHost.Opened("UpBar, OnlinePanel");
 		Assert.Single(EngineHost.Logs, l => l.Contains("interstitial shown"));
 	}
 }

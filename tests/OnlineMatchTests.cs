@@ -25,7 +25,9 @@ public class OnlineMatchTests
 		TestHost.Opened("UpBar, MainPanel");
 		TestHost.Play("click MainPanel/PlayOnlineButton");
 		TestHost.Opened("UpBar, OnlinePanel");
-		TestHost.Play("click OnlinePanel/CreateButton", "wait 1", "click CreatePanel/StartButton");
+		TestHost.Play("click OnlinePanel/CreateButton");
+		TestHost.Opened("UpBar, CreatePanel");
+		TestHost.Play("click CreatePanel/StartButton");
 		TestHost.Shows("PausedPanel/Join/Label: Join");
 		string shown = TestHost.Shown(), room = PhotonNetwork.room.name, me = PhotonNetwork.playerName;
 		Assert.Contains("Scene: Factory", shown);

@@ -40,7 +40,9 @@ public class OnlineMenuTests
 	public void CreatedRoomTakesTheChosenModeAndMap()
 	{
 		OnlinePanel();
-		TestHost.Play("click OnlinePanel/CreateButton", "wait 0.7", "click CreatePanel/TeamDeathMatch", "click CreatePanel/Maze", "click CreatePanel/StartButton");
+		TestHost.Play("click OnlinePanel/CreateButton");
+		TestHost.Opened("UpBar, CreatePanel");
+		TestHost.Play("click CreatePanel/TeamDeathMatch", "click CreatePanel/Maze", "click CreatePanel/StartButton");
 		TestHost.Until(() => Application.loadedLevelName == "Maze");
 		Assert.Equal("TDM", PhotonNetwork.room.customProperties["GameMode"]);
 		Assert.Equal("Maze", PhotonNetwork.room.customProperties["MapName"]);
