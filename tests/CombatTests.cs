@@ -36,8 +36,7 @@ public class CombatTests
 	static void JoinHeld()
 	{
 		Open();
-		GlobalManager.AI_ENABLED = false;
-		foreach (var ai in Object.FindObjectsOfType<AIController>()) ai.Stay();
+		TestHost.HoldAi();
 		Join();
 	}
 

@@ -264,7 +264,7 @@ public class OfflineMatchTests
 	public void AutoAimTurnsMeToAnEnemyInItsConeUnlessSwitchedOffInOptions()
 	{
 		var me = Join();
-		foreach (var ai in Object.FindObjectsOfType<AIController>()) ai.Stay();
+		TestHost.HoldAi();
 		var enemy = Gm.players.First(p => p.teamName == "Team B").shooter;
 		var friend = Gm.players.Skip(1).First(p => p.teamName == "Team A").shooter;
 		Assert.Equal(0, Turned(me, friend), 1);
@@ -294,8 +294,7 @@ public class OfflineMatchTests
 		Assert.True(Hurt());
 		Assert.DoesNotContain(EngineHost.Logs, l => l.Contains("Invalid faction name"));
 
-		GlobalManager.AI_ENABLED = false;
-		foreach (var c in Object.FindObjectsOfType<AIController>()) c.Stay();
+		TestHost.HoldAi();
 		Assert.InRange(Turned(me, ai[0]), 0.5f, 5);
 	}
 

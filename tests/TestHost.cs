@@ -85,6 +85,13 @@ public static class TestHost
 		Assert.True(shown.Contains(text), "Not shown: " + text + "\n" + shown);
 	}
 
+	/// The AI switched off and every soldier told to stay where it is put.
+	public static void HoldAi()
+	{
+		GlobalManager.AI_ENABLED = false;
+		foreach (var ai in UnityEngine.Object.FindObjectsOfType<AIController>()) ai.Stay();
+	}
+
 	/// A body nobody plays, killed by shooter through PlayerDamage.
 	public static void Kill(string shooter) =>
 		new GameObject("Target").AddComponent<PlayerDamage>().TotalDamage(1000, shooter, "Smg", "Body", Vector3.zero);
