@@ -277,6 +277,22 @@ public class OfflineMatchTests
 	}
 
 	[Fact]
+	public void BeforeJoiningOptionsHoldTheDefaultsAndAutoAimSwitchedOffThereStaysOff()
+	{
+		Match();
+		TestHost.Play("click PausedPanel/Options");
+		// At once: the menu reads the saved settings only about ten seconds later in the paused room.
+		Assert.Contains(string.Join("\n", "VolumeSlider: 1", "SensitivitySlider: 0.5", "LowQuality: off", "MediumQuality: on", "HighQuality: off",
+			"ChatToggle: on", "JoystickLeft: on", "JoystickRight: off", "AutoAimToggle: on").Replace("\n", "\nPausedPanel/Options/"), TestHost.Shown());
+		TestHost.Play("set PausedPanel/Options/AutoAimToggle off");
+		Assert.Equal(0, PlayerPrefs.GetInt("AutoAim", 1));
+		TestHost.Play("click PausedPanel/Back", "click PausedPanel/Join");
+		TestHost.Opened("HUD");
+		Assert.False(NGUIGameMenu.Instance.autoAimChatToggle.value);
+		Assert.False(GlobalManager.AUTO_AIM);
+	}
+
+	[Fact]
 	public void InADeathmatchWithoutAMissionTheAiFightEachOtherAndAutoAimTurnsMeToOne()
 	{
 		GameManager.gameMode = "DM";

@@ -264,6 +264,16 @@ public static class MapScene
 		m.joystickLeftToggle = Toggle(o, "JoystickLeft", "OnJoystickToggleChange", 2);
 		m.joystickRightToggle = Toggle(o, "JoystickRight", "OnJoystickToggleChange", 2);
 		m.autoAimChatToggle = Toggle(o, "AutoAimToggle", "OnAutoAimToggleChange");
+		// As authored: the settings the menu falls back on when nothing is saved, set while the
+		// object is inactive so no handler runs.
+		o.SetActive(false);
+		m.optionsSensitivitySlider.value = GlobalManager.DEFAULT_SENSITIVITY_FACTOR;
+		int level = QualitySettings.GetQualityLevel(), count = QualitySettings.names.Length;
+		m.optionsLowQualityButton.value = level == 0;
+		m.optionsMediumQualityButton.value = level == count / 2;
+		m.optionsHighQualityButton.value = level == count - 1;
+		m.optionsChatToggle.value = m.joystickLeftToggle.value = m.autoAimChatToggle.value = true;
+		o.SetActive(true);
 
 		Panel("LoadingPanel", out m.loadingPanel);
 		m.gameEndedSpWinLabel = EndPanel("EndPanelSPWin", out m.endSpPanelWin, "ContinueButton");
