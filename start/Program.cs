@@ -16,6 +16,8 @@ public static class Program
 		Register();
 		string scene = args.Length > 0 ? args[0] : "MainMenuNGUI";
 		EngineHost.LoadScene(EngineHost.SceneNames.Contains(scene) ? scene : EngineHost.SceneNames[0]);
+		// The scene's first frame (its Start calls) comes before the player's first input, as under Unity.
+		EngineHost.Frame();
 		string line;
 		while (!EngineHost.QuitRequested && (line = Console.ReadLine()) != null)
 		{
