@@ -234,8 +234,7 @@ public class CombatTests
 		Assert.True(Logged("Audio: play WIN_MISSION on VOManager"));
 
 		TestHost.Play("click EndPanelSPWin/ContinueButton");
-		TestHost.Shows("Panels: UpBar, MainPanel");
-		string shown = TestHost.Shown();
+		string shown = TestHost.Shows("Panels: UpBar, MainPanel");
 		Assert.Contains("Scene: MainMenuNGUI", shown);
 		Assert.Contains("UpBar/CashLabel: 125", shown);
 		Assert.Contains("UpBar/LevelLabel: Lvl. 2", shown);
@@ -259,8 +258,7 @@ public class CombatTests
 
 		TestHost.Play("click EndPanelSPLose/RestartButton");
 		TestHost.Until(() => Gm && Gm != old);
-		TestHost.Shows("PausedPanel/Join/Label: Join");
-		string shown = TestHost.Shown();
+		string shown = TestHost.Shows("PausedPanel/Join/Label: Join");
 		Assert.Contains("Scene: Factory", shown);
 		Assert.Contains("PausedPanel/Join/Label: Join", shown);
 		Assert.NotSame(old, Gm);

@@ -15,8 +15,7 @@ public class ConnectMenuTests
 	public void OnlineProfileScreenLeaderboardAndLogOut()
 	{
 		TestHost.Play("type Bob the very long name indeed", "gui Play online");
-		TestHost.Shows("label: Welcome, Bob the very lon\n");
-		string shown = TestHost.Shown();
+		string shown = TestHost.Shows("label: Welcome, Bob the very lon\n");
 		Assert.Contains("label: your score: 0", shown);
 		TestHost.Play("gui Leaderboard");
 		Assert.Contains("label: 1. Bob the very lon", TestHost.Shown());
@@ -64,8 +63,7 @@ public class ConnectMenuTests
 		Assert.Equal("Ship", GameManager.mapName);
 		Assert.Null(PhotonNetwork.room);
 		var gm = GameManager.Instance;
-		TestHost.Shows("PausedPanel/Join/Label: Join");
-		string shown = TestHost.Shown();
+		string shown = TestHost.Shows("PausedPanel/Join/Label: Join");
 		Assert.Equal(12, gm.players.Count);
 		Assert.All(gm.players.Skip(1), p => Assert.Matches("PausedPanel/PlayersTable/Row1?[0-9]/Name: " + p.name + "\n", shown));
 

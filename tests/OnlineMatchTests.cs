@@ -28,8 +28,7 @@ public class OnlineMatchTests
 		TestHost.Play("click OnlinePanel/CreateButton");
 		TestHost.Opened("UpBar, CreatePanel");
 		TestHost.Play("click CreatePanel/StartButton");
-		TestHost.Shows("PausedPanel/Join/Label: Join");
-		string shown = TestHost.Shown(), room = PhotonNetwork.room.name, me = PhotonNetwork.playerName;
+		string shown = TestHost.Shows("PausedPanel/Join/Label: Join"), room = PhotonNetwork.room.name, me = PhotonNetwork.playerName;
 		Assert.Contains("Scene: Factory", shown);
 		Assert.Contains("PausedPanel/RoomLabel: " + room + "\nVictory at 25 kills", shown);
 		Assert.Contains("PausedPanel/Join/Label: Join", shown);

@@ -20,8 +20,7 @@ public class OnlineMenuTests
 	{
 		OnlinePanel();
 		TestHost.Play("room Bobs Snow TDM 3 8", "room Full Ship DM 4 4");
-		TestHost.Shows("OnlinePanel/1/Players: 4 / 4");
-		string shown = TestHost.Shown();
+		string shown = TestHost.Shows("OnlinePanel/1/Players: 4 / 4");
 		Assert.Contains("OnlinePanel/0/Room Name: Bobs", shown);
 		Assert.Contains("OnlinePanel/0/Map: Barricade", shown);
 		Assert.Contains("OnlinePanel/0/Mode: TDM", shown);

@@ -77,12 +77,13 @@ public static class TestHost
 		Play("wait 0.3");
 	}
 
-	/// Frames run until `show` lists text; then it must.
-	public static void Shows(string text)
+	/// Frames run until `show` lists text; then it must. Gives what `show` printed.
+	public static string Shows(string text)
 	{
 		Until(() => Shown().Contains(text));
 		string shown = Shown();
 		Assert.True(shown.Contains(text), "Not shown: " + text + "\n" + shown);
+		return shown;
 	}
 
 	/// The AI switched off and every soldier told to stay where it is put.
