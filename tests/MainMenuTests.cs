@@ -198,6 +198,8 @@ public class MainMenuTests
 		TestHost.Play("click MainPanel/ChatButton");
 		Assert.False(Open("Chat"));
 
+		// The first ad waits for 10 s of game time (LastAdTime starts at -50); game time runs on across tests.
+		TestHost.Until(() => Time.time - GlobalManager.Instance.LastAdTime > 60);
 		TestHost.Play("click MainPanel/PlayOnlineButton");
 		TestHost.Opened("UpBar, OnlinePanel");
 		TestHost.Play("key Escape");
