@@ -59,12 +59,13 @@ public class ActivateButton : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// Unlike the other buttons, reading Down here never arms ResetDown, so Down stays true until
-	/// ButtonUp or all touches end.
+	/// Reading true arms ResetDown, so Update clears Down one frame later.
 	/// </summary>
 	public bool GetDown(){
 		bool retBool = Down;
-		this.ResetDown = false;
+		if( retBool ){
+			this.ResetDown = true;
+		}
 		return retBool;
 	}
 }

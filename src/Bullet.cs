@@ -42,15 +42,14 @@ public class Bullet : MonoBehaviour {
 			if (Physics.Raycast (oldPos, estVelocity, out hit, estSpeed)) {
 				bool validHit = true;
 				// The shooter is matched by root object name. If the nearest hit is the shooter,
-				// the first non-shooter hit along the same segment is used instead.
+				// the nearest non-shooter hit along the same segment is used instead.
 				if(hit.transform != null && hit.transform.root.gameObject.name.CompareTo(shooterName) == 0) {
 					validHit = false;
 					RaycastHit[] hits = Physics.RaycastAll(new Ray(oldPos, estVelocity), estSpeed);
 					for(var i = 0; i < hits.Length; i++) {
-						if(hits[i].transform != null && hits[i].transform.root.gameObject.name.CompareTo(shooterName) != 0) {
+						if(hits[i].transform != null && hits[i].transform.root.gameObject.name.CompareTo(shooterName) != 0 && (!validHit || hits[i].distance < hit.distance)) {
 							hit = hits[i];
 							validHit = true;
-							break;
 						}
 					}
 				}
@@ -106,8 +105,8 @@ public class Bullet : MonoBehaviour {
 			}
 		}
 		
-		// Taken before moving, so the next trace covers exactly the next frame's step.
-		oldPos = transform.position;
+		// The next trace starts where this step ends, so it covers exactly the next frame's step.
+		oldPos = newPos;
 		// move bullet to new position
 		transform.position = newPos;
 	}

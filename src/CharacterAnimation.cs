@@ -177,8 +177,7 @@ public class CharacterAnimation : MonoBehaviour
             }
         }
 
-        // Assumes weaponManager is assigned; Start tolerates it missing but this line does not.
-        if (weaponManager.SelectedWeapon)
+        if (weaponManager && weaponManager.SelectedWeapon)
         {
 
             activeWeapon.name = weaponManager.SelectedWeapon.weaponName;

@@ -362,9 +362,8 @@ public class ConnectMenu : Photon.MonoBehaviour
 				
 			}
 			
-			// The room list is copied again only when its length changes. A list with the same
-			// count but different rooms keeps the old entries.
-			if (PhotonNetwork.connected && allRooms.Length != PhotonNetwork.GetRoomList().Length)
+			// The room list is copied again each frame, so closed and new rooms show at once.
+			if (PhotonNetwork.connected)
 			{
 				allRooms = PhotonNetwork.GetRoomList();
 			}
@@ -963,14 +962,14 @@ public class ConnectMenu : Photon.MonoBehaviour
 				
 		        	if (GUILayout.Button("Join Room", GUILayout.Width(areaWidth * 0.21f)))
 		        	{
-						// The join runs before the name is set and the name checks run.
-						PhotonNetwork.JoinRoom(game.name);
+						// The name checks run and the name is set before the join.
+						CheckPlayerNameAndRoom();
 						
 						PhotonNetwork.playerName = playerName;
 						
 						connectingToRoom = true;
 						
-						CheckPlayerNameAndRoom();
+						PhotonNetwork.JoinRoom(game.name);
 		        	}
 		
 		        	GUILayout.EndHorizontal();

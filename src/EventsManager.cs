@@ -83,7 +83,7 @@ public class EventsManager : MonoBehaviour
 
     public void OnDestroy()
     {
-        Instance = null;
+        if (Instance == this) Instance = null;
     }
 
 	public static void Register(GameEventHandler handler)

@@ -315,7 +315,7 @@ public class GameManager : MonoBehaviour
 	}
 	
 	/// <summary>
-	/// Called by name after a death; returns without spawning when the kill-enemies target can
+	/// Called by name after a death; an enemy is not spawned again when the kill-enemies target can
 	/// already be reached.
 	/// </summary>
 	public void RespawnPlayer(string playerName)
@@ -343,7 +343,7 @@ public class GameManager : MonoBehaviour
 				}
 			}
 			
-			if(aliveEnemies >= todo)
+			if(aliveEnemies >= todo && playerName != myPlayer.name)
 			{
 				return;
 			}

@@ -477,6 +477,7 @@ public class PlayerProfile : MonoBehaviour
         if (Xp < 0)
         {
             Xp = ZPlayerPrefs.GetInt("PlayerXp", 0, true);
+            Level = GetLevel();
         }
         int oldLevel = Level;
         Xp += _xp;

@@ -1124,10 +1124,10 @@ public class RoomSingleplayerMenu : MonoBehaviour {
 
             case eEventType.PLAYER_DEAD:
                 {
-                    // A PLAYER_DEAD event with nParam1 equal to 1 ends the round as a loss.
+                    // A PLAYER_DEAD event with nParam1 equal to 1 ends a running round as a loss.
                     // Deathmatch and team deathmatch are excluded, so the round carries on in
                     // those modes.
-                    if (_event.nParam1 == 1 && gameMode != "DM" && gameMode != "TDM" && missionsManager.GetCurrentMissionType() != MissionsManager.MissionType.TEAM_DEATHMATCH && missionsManager.GetCurrentMissionType() != MissionsManager.MissionType.DEATHMATCH)
+                    if (_event.nParam1 == 1 && !roundEnded && gameMode != "DM" && gameMode != "TDM" && missionsManager.GetCurrentMissionType() != MissionsManager.MissionType.TEAM_DEATHMATCH && missionsManager.GetCurrentMissionType() != MissionsManager.MissionType.DEATHMATCH)
                     {
                         StartCoroutine(RoundEnded(false));
                     }

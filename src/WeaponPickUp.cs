@@ -166,6 +166,7 @@ public class WeaponPickUp : MonoBehaviour
 				{
 					timer.Remove(timer[i]);
 					actionsList.Remove(actionsList[i]);
+					i--;
 				}
 			}
 			
@@ -178,13 +179,13 @@ public class WeaponPickUp : MonoBehaviour
 		}
 
 		// The prompt is shown only for weapons not owned, and only while the manager is not
-		// switching.
+		// switching. An owned weapon's pickup keeps the full-ammo text set above.
 		if(newWeapon != null && WeaponToPick != null && !availableWeapons.Contains(newWeapon) && weapManager.CanPickupWeapon())
 		{
 			weapName = newWeapon.gameObject.name;
 			text = I2.Loc.ScriptLocalization.Get("Pickup") + " " + GlobalDefines.GetWeaponAlias(weapName.Replace("(Clone)", string.Empty));
 		}
-		else
+		else if(WeaponToPick == null || !availableWeapons.Contains(newWeapon))
 		{
 			text = string.Empty;
 		}

@@ -102,11 +102,15 @@ public class OfflineMatchTests
 	{
 		var me = Join();
 		var motor = me.GetComponent<FPScontroller>();
+		// The body's animation follows the stick, also on a character without a weapon manager.
+		var anim = me.GetComponent<CharacterAnimation>();
+		anim.weaponManager = null;
 		Vector3 start = me.transform.position, forward = me.transform.forward;
 		float yaw = Yaw(me);
 		TestHost.Play("stick 0 1");
 		TestHost.Until(() => motor.Running && Vector3.Distance(me.transform.position, start) > 1);
 		Assert.True(motor.Running); // full stick runs
+		Assert.True(anim.CharRunning);
 		TestHost.Play("stick 0 0", "wait 0.1");
 		Assert.True(Vector3.Dot(me.transform.position - start, forward) > 1);
 		Assert.Equal(0, Vector3.Cross(me.transform.position - start, forward).magnitude, 1);
@@ -138,7 +142,10 @@ public class OfflineMatchTests
 		var me = Join();
 		var smg = Held(me);
 		int clips = smg.machineGun.clips;
-		TestHost.Play("press ActivateButton", "wait 0.5", "release ActivateButton", "wait 0.1");
+		TestHost.Play("press ActivateButton");
+		// Held down, the button reads as pressed down once.
+		Assert.Equal(1, Enumerable.Range(0, 5).Count(_ => { EngineHost.Frame(); return GameInput.GetActivateDown(); }));
+		TestHost.Play("wait 0.5", "release ActivateButton", "wait 0.1");
 		int left = smg.machineGun.bulletsLeft;
 		Assert.InRange(left, 1, 28);
 		Assert.Contains($"HUD/Ammo: {left} / {clips}", TestHost.Shown());
@@ -312,6 +319,21 @@ public class OfflineMatchTests
 
 		TestHost.HoldAi();
 		Assert.InRange(Turned(me, ai[0]), 0.5f, 5);
+	}
+
+	[Fact]
+	public void TheTowerFadesOutBetweenTheLodRadii()
+	{
+		var me = Join();
+		var tower = GameObject.Find("Tower").GetComponent<MeshRenderer>();
+		me.transform.rotation = Quaternion.identity;
+		// 30 m away, near the start radius (25 m), it is nearly opaque; at 48 m, near the end (50 m), nearly gone.
+		me.transform.position = new Vector3(0, 0, 15);
+		TestHost.Until(() => tower.material.color.a < 0.9f);
+		Assert.InRange(tower.material.color.a, 0.8f, 0.9f);
+		me.transform.position = new Vector3(0, 0, -3);
+		TestHost.Until(() => tower.material.color.a < 0.2f);
+		Assert.InRange(tower.material.color.a, 0.05f, 0.15f);
 	}
 
 	[Fact]

@@ -109,5 +109,14 @@ public class ProfileTests
 		Assert.Single(got);
 		EventsManager.SendEvent(new GameEventArgs(eEventType.PLAYER_HIT));
 		Assert.Equal(eEventType.PLAYER_HIT, got[1]);
+
+		// A second manager takes over; the first one going away leaves it in place.
+		var first = EventsManager.Instance;
+		new GameObject("Events").AddComponent<EventsManager>();
+		Object.Destroy(first);
+		EngineHost.Frame();
+		EventsManager.Register((s, e) => got.Add(e.nType));
+		EventsManager.SendEvent(new GameEventArgs(eEventType.PLAYER_DEAD));
+		Assert.Equal(eEventType.PLAYER_DEAD, got[2]);
 	}
 }

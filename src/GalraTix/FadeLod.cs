@@ -103,10 +103,10 @@ namespace GalraTix
             if (enableFade) {
               fade = true;
               // With start 25 and end 50 at distance 40: (1600-625)/(2500-625) = 0.52, clamped
-              // 1-0.52 = 0.48, so alpha = 0.52.
+              // 1-0.52 = 0.48, so alpha = 0.48.
               float fadeval = (distSqr - endSqrDist) / (startSqrDist - endSqrDist);
               fadeval = UtilsMath.ClampValue(1f - fadeval, 0f, 1f);
-              SetAlphaValue(1.0f-fadeval);
+              SetAlphaValue(fadeval);
             }
 
             if (scaleFade) {
