@@ -89,7 +89,7 @@ public class CharacterAnimation : MonoBehaviour
     public void Start()
     {
         // Reads movement state from the root object; LateUpdate requires it to be present.
-        fpsController = (FPScontroller)transform.root.GetComponent<FPScontroller>();
+        fpsController = transform.root.GetComponent<FPScontroller>();
         navMeshAgentComp = transform.root.GetComponent<UnityEngine.NavMeshAgent>();
         animatorComp = GetComponent<Animator>();
 
@@ -121,8 +121,7 @@ public class CharacterAnimation : MonoBehaviour
             // Agents are treated as always grounded, so jump is never triggered for them.
             grounded = true;
 
-            Vector3 localVelocityWorld = navMeshAgentComp.velocity;
-            float velocity = localVelocityWorld.magnitude; // world velocity of the agent.
+            float velocity = navMeshAgentComp.velocity.magnitude; // world velocity of the agent.
 
             Walking = (velocity > 0.01f);
             // Running starts at 80% of run speed, e.g. 4 when run speed is 5.

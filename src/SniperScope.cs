@@ -50,7 +50,7 @@ public class SniperScope : MonoBehaviour {
 		if (weapScript.aimed == true) {
 			// Full screen height with width 1.8× height, centred. At 1920×1080 the overlay is 1944
 			// wide at x = -12.
-			GUI.DrawTexture (new Rect ((Screen.width / 2) - ((Screen.height * 1.8f) / 2), (Screen.height / 2) - (Screen.height / 2), (Screen.height * 1.8f), Screen.height), (Texture)scopeTexture);
+			GUI.DrawTexture (new Rect ((Screen.width / 2) - ((Screen.height * 1.8f) / 2), (Screen.height / 2) - (Screen.height / 2), (Screen.height * 1.8f), Screen.height), scopeTexture);
 		}
 	}
 }

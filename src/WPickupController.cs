@@ -6,7 +6,7 @@ public class WPickupController : MonoBehaviour {
 	void Start () 
 	{	
 		// A local-only pickup that removes itself 60 s after Start.
-		Invoke("DestroyDelayed", (float)60);
+		Invoke("DestroyDelayed", 60f);
 	}
 	
 	// Update is called once per frame

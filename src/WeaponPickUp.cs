@@ -79,7 +79,7 @@ public class WeaponPickUp : MonoBehaviour
 						newWeapon.machineGun.clips += newWeapon.machineGun.bulletsPerClip * pickAmmoMultiply;
 						DestroyPickupObject();
 						
-						actionsList.Add((I2.Loc.ScriptLocalization.Get("Picked ammo for") + " | " + newWeapon.weaponName).ToString());
+						actionsList.Add(I2.Loc.ScriptLocalization.Get("Picked ammo for") + " | " + newWeapon.weaponName);
 						timer.Add(messageTimeOut);
 					}
 					else
@@ -95,7 +95,7 @@ public class WeaponPickUp : MonoBehaviour
 						newWeapon.grenadeLauncher.ammoCount += pickAmmoMultiply;
 						DestroyPickupObject();
 						
-						actionsList.Add((I2.Loc.ScriptLocalization.Get("Picked ammo for") + " | " + newWeapon.weaponName).ToString());
+						actionsList.Add(I2.Loc.ScriptLocalization.Get("Picked ammo for") + " | " + newWeapon.weaponName);
 						timer.Add(messageTimeOut);
 					}
 					else
@@ -111,7 +111,7 @@ public class WeaponPickUp : MonoBehaviour
 						newWeapon.ShotGun.clips += newWeapon.ShotGun.bulletsPerClip * pickAmmoMultiply;
 						DestroyPickupObject();
 						
-						actionsList.Add((I2.Loc.ScriptLocalization.Get("Picked ammo for") + " | " + newWeapon.weaponName).ToString());
+						actionsList.Add(I2.Loc.ScriptLocalization.Get("Picked ammo for") + " | " + newWeapon.weaponName);
 						timer.Add(messageTimeOut);
 					}
 					else
@@ -135,7 +135,7 @@ public class WeaponPickUp : MonoBehaviour
 					
 					DestroyPickupObject();
 					
-					actionsList.Add((I2.Loc.ScriptLocalization.Get("Picked") + " | " + newWeapon.weaponName).ToString());
+					actionsList.Add(I2.Loc.ScriptLocalization.Get("Picked") + " | " + newWeapon.weaponName);
 					timer.Add(messageTimeOut);
 				}
 				
@@ -149,7 +149,7 @@ public class WeaponPickUp : MonoBehaviour
 					{
 						DestroyPickupObject();
 						
-						actionsList.Add((I2.Loc.ScriptLocalization.Get("Picked") + " | " + newWeapon.weaponName).ToString());
+						actionsList.Add(I2.Loc.ScriptLocalization.Get("Picked") + " | " + newWeapon.weaponName);
 						timer.Add(messageTimeOut);
 					}
 				}

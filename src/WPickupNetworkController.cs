@@ -7,7 +7,7 @@ public class WPickupNetworkController : Photon.MonoBehaviour {
 	{	
 		// Every client fires this after 60 s. Only the owner's RPC handler destroys the object
 		// across the network.
-		Invoke("DestroyMsgLocal", (float)60);
+		Invoke("DestroyMsgLocal", 60f);
 	}
 	
 	// Update is called once per frame
