@@ -137,8 +137,8 @@ public class AIController : MonoBehaviour
 		switch (args.nType)
 		{
 			case eEventType.PLAYER_HIT:								
-				GameObject objHit = (GameObject)args.obj1;
-				string shooterName = (string)args.strParam2;
+				GameObject objHit = args.obj1;
+				string shooterName = args.strParam2;
 				if(objHit == gameObject)
 				{
 					GameObject objShooter = gameManager.GetPlayerShooterByName(shooterName);
@@ -393,7 +393,7 @@ public class AIController : MonoBehaviour
 			if(enemies.Count > 0)
 			{
 				// A random visible enemy is chosen, not the closest.
-				m_attackTarget = (GameObject)enemies[UnityEngine.Random.Range(0, enemies.Count)];		        
+				m_attackTarget = enemies[UnityEngine.Random.Range(0, enemies.Count)];		        
 				
 				if(GlobalManager.Instance.missions.GetCurrentMissionType() == MissionsManager.MissionType.SURVIVE)
 				{
@@ -742,11 +742,11 @@ public class AIController : MonoBehaviour
 		
 		if(cacheWaypoints.Count > 0)
 		{
-			return (AiWaypoint)cacheWaypoints[UnityEngine.Random.Range(0,cacheWaypoints.Count)];			
+			return cacheWaypoints[UnityEngine.Random.Range(0,cacheWaypoints.Count)];			
 		}
 		
 		// Didn't find anything that matches, return anything
-		return (AiWaypoint)arrWaypoints[UnityEngine.Random.Range(0, arrWaypoints.Length)];	
+		return arrWaypoints[UnityEngine.Random.Range(0, arrWaypoints.Length)];	
 	}
 	
 	public AiWaypoint[] GetWaypoints()	
@@ -821,12 +821,12 @@ public class AIController : MonoBehaviour
 	// refresh marine model
 	private void RefreshArmorMesh()
 	{
-		string nAmmoArmorName = "ammo_02";
-		string nBodyArmorName = "body_02";
-		string nHandArmorName = "hand_02";
-		string nHeadArmorName = "head_02";
-		string nPantsArmorName = "pants_02";
-		string nShoesArmorName = "shoes_02";
+		string ammoArmorName = "ammo_02";
+		string bodyArmorName = "body_02";
+		string handArmorName = "hand_02";
+		string headArmorName = "head_02";
+		string pantsArmorName = "pants_02";
+		string shoesArmorName = "shoes_02";
 		
 		// Within each armour slot only the child whose name matches the chosen entry stays active;
 		// body id picks every slot but the head, which follows the mask id.
@@ -836,39 +836,39 @@ public class AIController : MonoBehaviour
 			int nBodyArmorIndex = bodyArmorId;
 			int nMaskArmorIndex = maskArmorId;						
 			
-			nAmmoArmorName = GlobalDefines.g_ArmorAmmo[nBodyArmorIndex];	
-			nBodyArmorName = GlobalDefines.g_ArmorBody[nBodyArmorIndex];	
-			nHandArmorName = GlobalDefines.g_ArmorHand[nBodyArmorIndex];	
-			nHeadArmorName = GlobalDefines.g_ArmorMasks[nMaskArmorIndex];
-			nPantsArmorName = GlobalDefines.g_ArmorPants[nBodyArmorIndex];
-			nShoesArmorName = GlobalDefines.g_ArmorShoes[nBodyArmorIndex];
+			ammoArmorName = GlobalDefines.g_ArmorAmmo[nBodyArmorIndex];	
+			bodyArmorName = GlobalDefines.g_ArmorBody[nBodyArmorIndex];	
+			handArmorName = GlobalDefines.g_ArmorHand[nBodyArmorIndex];	
+			headArmorName = GlobalDefines.g_ArmorMasks[nMaskArmorIndex];
+			pantsArmorName = GlobalDefines.g_ArmorPants[nBodyArmorIndex];
+			shoesArmorName = GlobalDefines.g_ArmorShoes[nBodyArmorIndex];
 									
 			for(int i = 0; i < marine_prefab.childCount; i++)
 			{				
 				Transform child = marine_prefab.GetChild(i);
 				if(child.gameObject.name.Contains("ammo_"))
 				{
-					child.gameObject.SetActive((child.gameObject.name == nAmmoArmorName));
+					child.gameObject.SetActive((child.gameObject.name == ammoArmorName));
 				}
 				else if(child.gameObject.name.Contains("body_"))
 				{
-					child.gameObject.SetActive((child.gameObject.name == nBodyArmorName));							
+					child.gameObject.SetActive((child.gameObject.name == bodyArmorName));							
 				}
 				else if(child.gameObject.name.Contains("hand_"))
 				{
-					child.gameObject.SetActive((child.gameObject.name == nHandArmorName));							
+					child.gameObject.SetActive((child.gameObject.name == handArmorName));							
 				}
 				else if(child.gameObject.name.Contains("head_"))
 				{
-					child.gameObject.SetActive((child.gameObject.name == nHeadArmorName));							
+					child.gameObject.SetActive((child.gameObject.name == headArmorName));							
 				}
 				else if(child.gameObject.name.Contains("pants_"))
 				{
-					child.gameObject.SetActive((child.gameObject.name == nPantsArmorName));							
+					child.gameObject.SetActive((child.gameObject.name == pantsArmorName));							
 				}
 				else if(child.gameObject.name.Contains("shoes_"))
 				{
-					child.gameObject.SetActive((child.gameObject.name == nShoesArmorName));							
+					child.gameObject.SetActive((child.gameObject.name == shoesArmorName));							
 				}
 			}
 		}		

@@ -128,7 +128,7 @@ public class RoomSingleplayerMenu : MonoBehaviour {
 
 	private bool isInChat;
 
-	private float sensibilitySlider = 0.5f;
+	private float sensibilitySlider = GlobalManager.DEFAULT_SENSITIVITY_FACTOR;
 
 	private int TeamDeathMatchWinsNeeded = 25; // DEFAULT
 	private int DeathMatchWinsNeeded = 25;
@@ -191,7 +191,7 @@ public class RoomSingleplayerMenu : MonoBehaviour {
 
 		SpawnPickupWeapons();
 
-		sensibilitySlider = 0.5f;
+		sensibilitySlider = GlobalManager.DEFAULT_SENSITIVITY_FACTOR;
 		if (PlayerPrefs.HasKey("Sensibility"))
 			sensibilitySlider = PlayerPrefs.GetFloat("Sensibility");
 		
@@ -528,17 +528,17 @@ public class RoomSingleplayerMenu : MonoBehaviour {
 			// flags stay false, and the player is sent to team 2.
 			if(gameManager.myPlayer.shooter == null && gameManager.myPlayer.teamName == "Spectators")
 			{
-				int aux1 = 0;
-				int aux2 = 0;
+				int team_1_count = 0;
+				int team_2_count = 0;
 				foreach(GameManager.Player player in allPlayers)
 				{
-					if(player.teamName == team_1.teamName) aux1++;
-					else if(player.teamName == team_2.teamName) aux2++;
+					if(player.teamName == team_1.teamName) team_1_count++;
+					else if(player.teamName == team_2.teamName) team_2_count++;
 				}
 				
 				// Ties go to team 1. For example, 2 against 2 sends the player to team 1, and 3
 				// against 2 sends them to team 2.
-				if(aux1 > aux2) changeToTeam2 = true;
+				if(team_1_count > team_2_count) changeToTeam2 = true;
 				else changeToTeam1 = true;
 			}
 			
@@ -667,10 +667,8 @@ public class RoomSingleplayerMenu : MonoBehaviour {
 						GUI.color = Color.white;
 					GUILayout.BeginHorizontal("box", GUILayout.Width(mainMenuWidth * 0.65f), GUILayout.Height(lineHeight));
 					GUILayout.Label(player.name, GUILayout.Width(mainMenuWidth * 0.2f), GUILayout.Height(lineHeight));		
-					int killsTemp = player.kills;
-					GUILayout.Label("Kills: " + killsTemp.ToString(), GUILayout.Width(mainMenuWidth * 0.15f), GUILayout.Height(lineHeight));		
-					int deathsTemp = player.deaths;
-					GUILayout.Label("Deaths: " + deathsTemp.ToString(), GUILayout.Width(mainMenuWidth * 0.15f), GUILayout.Height(lineHeight));		
+					GUILayout.Label("Kills: " + player.kills.ToString(), GUILayout.Width(mainMenuWidth * 0.15f), GUILayout.Height(lineHeight));		
+					GUILayout.Label("Deaths: " + player.deaths.ToString(), GUILayout.Width(mainMenuWidth * 0.15f), GUILayout.Height(lineHeight));		
 					GUILayout.EndHorizontal();
 				}
 			}			
@@ -691,10 +689,8 @@ public class RoomSingleplayerMenu : MonoBehaviour {
 						GUI.color = Color.white;
 					GUILayout.BeginHorizontal("box", GUILayout.Width(mainMenuWidth * 0.65f), GUILayout.Height(lineHeight));
 					GUILayout.Label(player.name, GUILayout.Width(mainMenuWidth * 0.2f), GUILayout.Height(lineHeight));		
-					int killsTemp = player.kills;
-					GUILayout.Label("Kills: " + killsTemp.ToString(), GUILayout.Width(mainMenuWidth * 0.15f), GUILayout.Height(lineHeight));		
-					int deathsTemp = player.deaths;
-					GUILayout.Label("Deaths: " + deathsTemp.ToString(), GUILayout.Width(mainMenuWidth * 0.15f), GUILayout.Height(lineHeight));		
+					GUILayout.Label("Kills: " + player.kills.ToString(), GUILayout.Width(mainMenuWidth * 0.15f), GUILayout.Height(lineHeight));		
+					GUILayout.Label("Deaths: " + player.deaths.ToString(), GUILayout.Width(mainMenuWidth * 0.15f), GUILayout.Height(lineHeight));		
 					GUILayout.EndHorizontal();
 				}
 			}
@@ -721,10 +717,8 @@ public class RoomSingleplayerMenu : MonoBehaviour {
 						GUI.color = Color.white;
 					GUILayout.BeginHorizontal("box", GUILayout.Width(mainMenuWidth * 0.65f), GUILayout.Height(lineHeight));
 					GUILayout.Label(player.name, GUILayout.Width(mainMenuWidth * 0.2f), GUILayout.Height(lineHeight));		
-					int killsTemp = player.kills;
-					GUILayout.Label("Kills: " + killsTemp.ToString(), GUILayout.Width(mainMenuWidth * 0.15f), GUILayout.Height(lineHeight));		
-					int deathsTemp = player.deaths;
-					GUILayout.Label("Deaths: " + deathsTemp.ToString(), GUILayout.Width(mainMenuWidth * 0.15f), GUILayout.Height(lineHeight));		
+					GUILayout.Label("Kills: " + player.kills.ToString(), GUILayout.Width(mainMenuWidth * 0.15f), GUILayout.Height(lineHeight));		
+					GUILayout.Label("Deaths: " + player.deaths.ToString(), GUILayout.Width(mainMenuWidth * 0.15f), GUILayout.Height(lineHeight));		
 					GUILayout.EndHorizontal();
 				}
 			}		
@@ -890,10 +884,8 @@ public class RoomSingleplayerMenu : MonoBehaviour {
                             GUI.color = Color.white;
                         GUILayout.BeginHorizontal("box");
                         GUILayout.Label(player.name, GUILayout.Width(originalWidth * 0.146f));
-                        int killsTemp = player.kills;
-                        GUILayout.Label("Kills: " + killsTemp.ToString(), GUILayout.Width(originalWidth * 0.1123f));
-                        int deathsTemp = player.deaths;
-                        GUILayout.Label("Deaths: " + deathsTemp.ToString(), GUILayout.Width(originalWidth * 0.1123f));
+                        GUILayout.Label("Kills: " + player.kills.ToString(), GUILayout.Width(originalWidth * 0.1123f));
+                        GUILayout.Label("Deaths: " + player.deaths.ToString(), GUILayout.Width(originalWidth * 0.1123f));
                         GUILayout.EndHorizontal();
                     }
                 }
@@ -914,10 +906,8 @@ public class RoomSingleplayerMenu : MonoBehaviour {
                             GUI.color = Color.white;
                         GUILayout.BeginHorizontal("box");
                         GUILayout.Label(player.name, GUILayout.Width(originalWidth * 0.146f));
-                        int killsTemp = player.kills;
-                        GUILayout.Label("Kills: " + killsTemp.ToString(), GUILayout.Width(originalWidth * 0.1123f));
-                        int deathsTemp = player.deaths;
-                        GUILayout.Label("Deaths: " + deathsTemp.ToString(), GUILayout.Width(originalWidth * 0.1123f));
+                        GUILayout.Label("Kills: " + player.kills.ToString(), GUILayout.Width(originalWidth * 0.1123f));
+                        GUILayout.Label("Deaths: " + player.deaths.ToString(), GUILayout.Width(originalWidth * 0.1123f));
                         GUILayout.EndHorizontal();
                     }
                 }
@@ -941,10 +931,8 @@ public class RoomSingleplayerMenu : MonoBehaviour {
                             GUI.color = Color.white;
                         GUILayout.BeginHorizontal("box");
                         GUILayout.Label(player.name, GUILayout.Width(originalWidth * 0.146f));
-                        int killsTemp = player.kills;
-                        GUILayout.Label("Kills: " + killsTemp.ToString(), GUILayout.Width(originalWidth * 0.1123f));
-                        int deathsTemp = player.deaths;
-                        GUILayout.Label("Deaths: " + deathsTemp.ToString(), GUILayout.Width(originalWidth * 0.1123f));
+                        GUILayout.Label("Kills: " + player.kills.ToString(), GUILayout.Width(originalWidth * 0.1123f));
+                        GUILayout.Label("Deaths: " + player.deaths.ToString(), GUILayout.Width(originalWidth * 0.1123f));
                         GUILayout.EndHorizontal();
                     }
                 }
