@@ -133,10 +133,10 @@ public class NGUIGameMenu : MonoBehaviour
         // GlobalManager.Instance.OnlineGame.
         GameObject roomSelector = GameObject.Find("RoomSelector");
 
-        OnlineOfflineGOSelect onlineObj = roomSelector.GetComponent<OnlineOfflineGOSelect>();
+        OnlineOfflineGOSelect onlineOfflineSelect = roomSelector.GetComponent<OnlineOfflineGOSelect>();
 
-        room = onlineObj.onlineObj.GetComponent<RoomMultiplayerMenu>();
-        roomSP = onlineObj.offlineObj.GetComponent<RoomSingleplayerMenu>();
+        room = onlineOfflineSelect.onlineObj.GetComponent<RoomMultiplayerMenu>();
+        roomSP = onlineOfflineSelect.offlineObj.GetComponent<RoomSingleplayerMenu>();
 
         // Online, the mode comes from the room's "GameMode" custom property; offline it comes from
         // GameManager. Every later "DM"/"DOOM"/"TDM" check reads this cached value.

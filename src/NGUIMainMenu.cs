@@ -387,11 +387,11 @@ public class NGUIMainMenu : Photon.MonoBehaviour
 		upBarCashLabel.text = GlobalManager.Instance.profile.GetCash().ToString();
 
 		// Refresh avatar icon
-		string currentArmorName = GlobalManager.Instance.profile.GetActiveArmorNameByClass(1);
-		Texture avatartTexture = GlobalManager.Instance.resources.GetTexture(currentArmorName);
-		if (avatartTexture != null)
+		string currentArmorName = GlobalManager.Instance.profile.GetActiveArmorNameByClass((int)GlobalDefines.ArmorClass.Mask);
+		Texture avatarTexture = GlobalManager.Instance.resources.GetTexture(currentArmorName);
+		if (avatarTexture != null)
 		{
-			upBarAvatarTexture.mainTexture = avatartTexture;
+			upBarAvatarTexture.mainTexture = avatarTexture;
 		}
 
 		// The flag is cleared here so that the level-label pop animation plays only once per
@@ -1815,8 +1815,8 @@ public class NGUIMainMenu : Photon.MonoBehaviour
 		NGUITools.SetActive(this.armorEquipButton, (selProfileArm.equipped == 0 && armorOwned));
 
 		// Hide armor info for armor class 1
-		bool isSlotArmor = (selectedArmorInfo.armorClass == 1);
-		NGUITools.SetActive(this.selectedArmorInfoLabel.gameObject, !isSlotArmor);
+		bool isMaskArmor = (selectedArmorInfo.armorClass == (int)GlobalDefines.ArmorClass.Mask);
+		NGUITools.SetActive(this.selectedArmorInfoLabel.gameObject, !isMaskArmor);
 	}
 
 	/// <summary> Handle clicks in armor panel </summary>
@@ -2383,8 +2383,8 @@ public class NGUIMainMenu : Photon.MonoBehaviour
 		// class 1 armor chooses the head part.
 		if (profile.statisticsLoaded == true)
 		{
-			int bodyArmorId = profile.GetActiveArmorIdByClass(0);
-			int maskArmorId = profile.GetActiveArmorIdByClass(1);
+			int bodyArmorId = profile.GetActiveArmorIdByClass((int)GlobalDefines.ArmorClass.Body);
+			int maskArmorId = profile.GetActiveArmorIdByClass((int)GlobalDefines.ArmorClass.Mask);
 
 			ammoParentName = GlobalDefines.g_ArmorAmmo[bodyArmorId];
 			bodyParentName = GlobalDefines.g_ArmorBody[bodyArmorId];

@@ -358,8 +358,8 @@ public class PlayerProfile : MonoBehaviour
 		if (onlyZPlayerPrefs) return;
 		
         statisticsLoaded = true;
-        GameEventArgs eWeaponSelect = new GameEventArgs(eEventType.STATISTICS_LOADED);
-        EventsManager.SendEventDeferred(eWeaponSelect);
+        GameEventArgs loadedEvent = new GameEventArgs(eEventType.STATISTICS_LOADED);
+        EventsManager.SendEventDeferred(loadedEvent);
         // Unlocks any kill achievements already earned, in case an earlier unlock did not take.
         if (TotalKills >= 1)
         {
@@ -495,8 +495,8 @@ public class PlayerProfile : MonoBehaviour
     /// </summary>
     public int GetXpForLevel(int _level)
     {
-        float scenario = 2000.0f + ((_level - 1) * 1000.0f);
-        return Mathf.FloorToInt(scenario * _level / 2);
+        float firstPlusLastStep = 2000.0f + ((_level - 1) * 1000.0f);
+        return Mathf.FloorToInt(firstPlusLastStep * _level / 2);
     }
 
     public int GetLevel()

@@ -81,13 +81,11 @@ namespace GalraTix
 		void UpdateLod(){
 			Vector3 direction = Camera.main.transform.position - transform.position;
 			float distSqr = direction.sqrMagnitude;
-			// The names are swapped: startSqrDist is the outer (end) radius and endSqrDist the
-			// inner (start) radius.
-			float startSqrDist = (LodDistEnd * LodDistEnd);
-			float endSqrDist = LodDistStart * LodDistStart;
+			float endSqrDist = (LodDistEnd * LodDistEnd);
+			float startSqrDist = LodDistStart * LodDistStart;
 
 
-      if(distSqr > startSqrDist) {
+      if(distSqr > endSqrDist) {
 				if(visible) {
 					SetVisible(false);
 					visible = false;
@@ -98,20 +96,20 @@ namespace GalraTix
           visible = true;
         }
 				
-				if(distSqr > endSqrDist){
+				if(distSqr > startSqrDist){
 					if(IsInScreen()){
             if (enableFade) {
               fade = true;
               // With start 25 and end 50 at distance 40: (1600-625)/(2500-625) = 0.52, clamped
               // 1-0.52 = 0.48, so alpha = 0.48.
-              float fadeval = (distSqr - endSqrDist) / (startSqrDist - endSqrDist);
+              float fadeval = (distSqr - startSqrDist) / (endSqrDist - startSqrDist);
               fadeval = UtilsMath.ClampValue(1f - fadeval, 0f, 1f);
               SetAlphaValue(fadeval);
             }
 
             if (scaleFade) {
                 scaled = true;
-                float fadeval = (distSqr - endSqrDist) / (startSqrDist - endSqrDist);
+                float fadeval = (distSqr - startSqrDist) / (endSqrDist - startSqrDist);
                 fadeval = UtilsMath.ClampValue(1f - fadeval, 0f, 1f);
 
                 // Only rescales when the change exceeds 0.025, which avoids writing the transform
