@@ -230,7 +230,7 @@ public class GameManager : MonoBehaviour
 		room.roomCamera.SetActive(false);
 
 		WeaponManager wm = myPlayer.shooter.GetComponentInChildren<WeaponManager>();
-		// An empty weapon name is passed here, leaving the choice to WeaponManager.
+		// An empty game mode is passed here, so the DOOM-only RPG is not added.
 		wm.SetPlayerWeapon(string.Empty);
 	}
 	
